@@ -1,0 +1,169 @@
+#region namespaces
+
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using Autodesk.Revit.Attributes;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using ZenveRix.LightingModel.Dialogs;
+using ZenveRix.LightingModel.Mapping;
+
+#endregion
+
+namespace ZenveRix.LightingModel.Commands
+{
+	[Transaction(TransactionMode.Manual), Regeneration(RegenerationOption.Manual)]
+	public class CreateCommand : IExternalCommand
+	{
+		#region properties
+
+		private static readonly Dictionary<Document, int> m_ExportNums = new Dictionary<Document, int>();
+
+		public static int GetExportNum(Document _Doc)
+		{
+			if (!m_ExportNums.ContainsKey(_Doc))
+				m_ExportNums.Add(_Doc, 1);
+			return m_ExportNums[_Doc];
+		}
+
+		private static int m_FilesCounter = 0;
+
+		public static int FilesCounter
+		{
+			get { return m_FilesCounter; }
+			set { m_FilesCounter = value; }
+		}
+
+		public static string Code
+		{
+			get { return "1"; }
+		}
+
+		public static string CodeMini
+		{
+			get { return "7"; }
+		}
+
+		public static string SmallIconRelativePath
+		{
+			get { return @"Ico\create-S.png"; }
+		}
+
+		public static string LargeIconRelativePath
+		{
+			get { return @"Ico\create-L.png"; }
+		}
+
+		public static string FullClassName
+		{
+			get
+			{
+				string className = typeof(CreateCommand).Name;
+				string namespace0 = typeof(CreateCommand).Namespace;
+				return String.Format("{0}.{1}", namespace0, className);
+			}
+		}
+
+		#endregion
+
+		#region interface implementation
+
+		public virtual Result Execute(ExternalCommandData _CommandData, ref string _Message, ElementSet _Elements)
+		{
+			var dialog = new CreateModelDialog(_CommandData.Application.ActiveUIDocument.Document);
+			if (dialog.ShowDialog() != DialogResult.OK)
+				return Result.Failed;
+			if (!String.IsNullOrEmpty(LAMSettings.Mapping))
+			{
+				if (MappingManager.GetDictionaries(_CommandData.Application.ActiveUIDocument.Document) == null)
+				{
+					Dictionary.Read(Path.Combine(Plugin_LightingModel.m_AssemblyDirectory, @"Mapping\default.txt"));
+					Dictionary<string, string> newDicts = new Dictionary<string, string>
+					{
+						{Constants.MappingDialog_DefaultDictName, Dictionary.Content},
+					};
+					var trans =
+						new Transaction(_CommandData.Application.ActiveUIDocument.Document,
+							Constants.MappingDialog_ToolStripButton_Copy);
+					trans.Start();
+					MappingManager.SetDictionaries(_CommandData.Application.ActiveUIDocument.Document, newDicts);
+					trans.Commit();
+				}
+
+				string dictName = LAMSettings.Mapping;
+				Dictionary.Parse(MappingManager.GetDictionary(_CommandData.Application.ActiveUIDocument.Document, dictName));
+			}
+
+
+			if (LAMSettings.ModelType == AnalyticalModelType.Mini)
+			{
+				if (LAMSettings.Forms || LAMSettings.Shell)
+					Plugin_LightingModel.MakeRequest(RequestId.CreateModel);
+			}
+			else
+			{
+				if (LAMSettings.Shell)
+					Plugin_LightingModel.MakeRequest(RequestId.CreateModel);
+				else
+				{
+					if (LAMSettings.Topology || LAMSettings.Spaces || LAMSettings.Stairs)
+						Plugin_LightingModel.MakeRequest(RequestId.CreateModelFromFormsAndTopology);
+					else
+						return Result.Failed;
+				}
+				return Result.Succeeded;
+			}
+			return Result.Failed;
+		}
+
+		#endregion
+	}
+
+	[Regeneration(RegenerationOption.Manual), Transaction(TransactionMode.Manual)]
+	public class CreateCommandAvail : IExternalCommandAvailability
+	{
+		#region interface implementation
+
+		public static string FullClassName
+		{
+			get
+			{
+				string className = typeof(CreateCommandAvail).Name;
+				string namespace0 = typeof(CreateCommandAvail).Namespace;
+				return String.Format("{0}.{1}", namespace0, className);
+			}
+		}
+
+		public virtual bool IsCommandAvailable(UIApplication uiApp, CategorySet selectedCategories)
+		{
+			if (uiApp.ActiveUIDocument != null)
+			{
+				if (uiApp.ActiveUIDocument.Document != null)
+				{
+					if (uiApp.ActiveUIDocument.Document.ActiveView != null)
+					{
+						Type t = typeof(View3D);
+						if ((uiApp.ActiveUIDocument.Document.ActiveView).GetType() == t)
+						{
+							ElementId parentId = ElementId.InvalidElementId;
+							if (AnalyticalViewEntityManager.GetParentViewId((uiApp.ActiveUIDocument.Document.ActiveView)) == parentId)
+							{
+								return true;
+							}
+						}
+					}
+				}
+			}
+
+			return false;
+		}
+
+		#endregion
+
+		public CreateCommandAvail()
+		{
+		}
+	}
+}
