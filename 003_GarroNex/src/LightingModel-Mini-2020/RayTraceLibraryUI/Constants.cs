@@ -1,4 +1,4 @@
-namespace ZenveRix.LightingModel {
+namespace ZenveRix.LightingModel.RayTraceLibraryUI {
     public static class Constants {
         #region Units
         public const string Units_ObjectCount = "шт.";

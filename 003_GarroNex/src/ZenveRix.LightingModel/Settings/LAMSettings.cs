@@ -36,7 +36,7 @@ namespace ZenveRix.LightingModel
         public static bool ExportIfc { get; set; }
         public static bool ExportBimML { get; set; }
         public static ElementId ViewToUpdate { get; set; }
-        public static AnalyticalModelType ModelType { get; private set; }
+        public static AnalyticalModelType ModelType { get; set; }
 
         public static void Init()
         {

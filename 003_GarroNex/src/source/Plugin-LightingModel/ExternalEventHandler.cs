@@ -178,7 +178,7 @@ namespace ZenveRix.LightingModel
 								for (UInt64 i = 0; i < (UInt64)triangulation.NumTriangles; ++i)
 								{
 									points = new List<XYZ>();
-									Int32 index = Convert.ToInt32(i);
+									Int32 index = System.Convert.ToInt32(i);
 									points.Add(triangulation.get_Triangle(index).get_Vertex(0));
 									points.Add(triangulation.get_Triangle(index).get_Vertex(1));
 									points.Add(triangulation.get_Triangle(index).get_Vertex(2));

@@ -70,7 +70,7 @@ namespace ZenveRix
 
                 CreateDockablePane();
 
-                Mapping.Dictionary.Read(Path.Combine(m_AssemblyDirectory, @"Mapping\default.txt"));
+                LightingModel.Mapping.Dictionary.Read(Path.Combine(m_AssemblyDirectory, @"Mapping\default.txt"));
                     
             }
             catch (Exception)
@@ -346,9 +346,9 @@ namespace ZenveRix
             Constants.TabRenameDialog_Button_Cancel = global::Localizer.LOC("lm_tabrenamedialog_button_cancel");
             Constants.TabRenameDialog_LabelMessage = global::Localizer.LOC("lm_tabrenamedialog_labelmessage");
 
-            Constants.TextEditDialog_Title = global::Localizer.LOC("lm_manage_panel_info_panel_model_rdw");
-            Constants.TextEditDialog_Button_OK = global::Localizer.LOC("lm_manage_panel_info_panel_model_rdw");
-            Constants.TextEditDialog_Button_Cancel = global::Localizer.LOC("lm_manage_panel_info_panel_model_rdw");
+            Constants.TextEditDialog_Title = global::Localizer.LOC("lm_texteditdialog_title");
+            Constants.TextEditDialog_Button_OK = global::Localizer.LOC("lm_texteditdialog_button_ok");
+            Constants.TextEditDialog_Button_Cancel = global::Localizer.LOC("lm_texteditdialog_button_cancel");
         }
 
         #region Outside classes logic methods

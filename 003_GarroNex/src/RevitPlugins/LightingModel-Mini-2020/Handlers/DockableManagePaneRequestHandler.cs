@@ -887,7 +887,7 @@ namespace ZenveRix.LightingModel {
         {
             m_RayTrace2IsDone = false;
 
-            byte _ByteValue = Convert.ToByte(!m_ShellCalculator.Next());
+            byte _ByteValue = System.Convert.ToByte(!m_ShellCalculator.Next());
 
             m_RayTraceIsDone = (_ByteValue != 0);
             m_RayTrace2IsDone = true;
