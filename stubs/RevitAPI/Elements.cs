@@ -92,10 +92,9 @@ namespace Autodesk.Revit.DB
         internal readonly HashSet<ElementId> m_Hidden = new HashSet<ElementId>();
         private readonly Dictionary<ElementId, OverrideGraphicSettings> m_Overrides = new Dictionary<ElementId, OverrideGraphicSettings>();
 
-        internal View(Document document, string name) : base(document, BuiltInCategory.INVALID, null)
+        internal View(Document document, string name) : base(document, BuiltInCategory.INVALID, name)
         {
             CheckName(name);
-            base.Name = name;
         }
 
         /// <summary>View names are unique in a document.</summary>

@@ -276,6 +276,8 @@ namespace Autodesk.Revit.DB
             m_Faces = null;
         }
 
+        public TessellatedShapeBuilderResult GetBuildResult() => new TessellatedShapeBuilderResult(Result);
+
         public void Build()
         {
             Result = new Solid(m_Closed.Select(f => f.Vertices));
@@ -283,6 +285,13 @@ namespace Autodesk.Revit.DB
             for (int i = 0; i < faces.Size; i++)
                 faces[i].MaterialElementId = m_Closed[i].MaterialId;
         }
+    }
+
+    public class TessellatedShapeBuilderResult
+    {
+        private readonly Solid m_Solid;
+        internal TessellatedShapeBuilderResult(Solid solid) { m_Solid = solid; }
+        public IList<GeometryObject> GetGeometricalObjects() => new List<GeometryObject> { m_Solid };
     }
 
     public enum FindReferenceTarget { Element, Mesh, Edge, Curve, Face, All }

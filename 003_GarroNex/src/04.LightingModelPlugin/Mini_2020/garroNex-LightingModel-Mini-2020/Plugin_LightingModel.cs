@@ -192,12 +192,15 @@ namespace ZenveRix
 
             m_PropertiesDockablePane = new PropertiesDockablePane();
             PropertiesDockablePane.SetPaneName(Constants.ApplicationName);
+            m_DockableManagePanel = new LightningModelManagePanel();
 
             try
             {
                 provider = m_PropertiesDockablePane;
                 m_ControlledApplication.RegisterDockablePane(PropertiesDockablePane.GetPaneId(),
                     PropertiesDockablePane.GetPaneName(), provider);
+                m_ControlledApplication.RegisterDockablePane(LightningModelManagePanel.GetPaneId(),
+                    LightningModelManagePanel.GetPaneName(), m_DockableManagePanel);
 
 
                 m_ControlledApplication.ViewActivated += OnViewActivated;
