@@ -191,21 +191,19 @@ namespace Autodesk.Revit.UI
 
     public class RibbonItem
     {
-        internal RibbonItem(RibbonItemData data) { Data = data; }
-        public RibbonItemData Data { get; }
+        internal RibbonItem() { }
     }
 
     public class RibbonPanel
     {
+        private readonly List<RibbonItemData> m_Items = new List<RibbonItemData>();
         internal RibbonPanel(string name) { Name = name; }
         public string Name { get; }
-        public List<RibbonItem> Items { get; } = new List<RibbonItem>();
 
         public RibbonItem AddItem(RibbonItemData itemData)
         {
-            var item = new RibbonItem(itemData);
-            Items.Add(item);
-            return item;
+            m_Items.Add(itemData);
+            return new RibbonItem();
         }
     }
 
