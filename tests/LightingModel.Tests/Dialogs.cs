@@ -19,14 +19,20 @@ namespace LightingModel.Tests
         public static List<string> Answer(Action action, params Action<Form>[] respondents)
         {
             var messages = new List<string>();
-            var seen = new HashSet<Form>();
+            var seen = new HashSet<Form>(Application.OpenForms.Cast<Form>()); // forms left open before are not this action's
             var queue = new Queue<Action<Form>>(respondents);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
             using (var timer = new Timer { Interval = 50 })
             {
                 timer.Tick += (s, e) =>
                 {
                     foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                     {
+                        if (watch.Elapsed.TotalSeconds > 60) // a dialog nobody answered: close it, so that the test fails instead of hanging
+                        {
+                            form.Close();
+                            continue;
+                        }
                         if (!seen.Add(form))
                             continue;
                         if (form.GetType().Name == "MessageBoxForm")

@@ -56,7 +56,9 @@ namespace LightingModel.Tests
                 });
 
             LAMSettings.Init();
-            var offered = Dialogs.Control<ComboBox>(new CreateModelDialog(document), "comboBoxSpacePlaningMapping").Items.Cast<string>();
+            string[] offered;
+            using (var dialog = new CreateModelDialog(document))
+                offered = Dialogs.Control<ComboBox>(dialog, "comboBoxSpacePlaningMapping").Items.Cast<string>().ToArray();
             string created = Constants.MappingDialog_NewDictDefaultName;
             Assert.Equal(new[] { Constants.MappingDialog_DefaultDictName, created, "Офис", created + " 2" }, offered);
             Assert.Equal("Кухня;K", MappingManager.GetDictionary(document, "Офис"));
