@@ -47,7 +47,7 @@ namespace ZenveRix.LightingModel
     {
         public static void Initialize(Document document)
         {
-            AnalyticalStorage.GroupSchema.GetType();
+            _ = AnalyticalStorage.GroupSchema; // made on first use
         }
     }
 }

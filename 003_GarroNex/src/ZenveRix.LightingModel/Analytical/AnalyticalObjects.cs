@@ -25,7 +25,7 @@ namespace ZenveRix.LightingModel
     {
         public static void Initialize(Document document)
         {
-            AnalyticalStorage.ObjectSchema.GetType();
+            _ = AnalyticalStorage.ObjectSchema; // made on first use
         }
 
         //The document's analytical objects, null when it has none
@@ -69,7 +69,7 @@ namespace ZenveRix.LightingModel.Visualization
     {
         public static void Initialize()
         {
-            AnalyticalObjectsDataBase.Initialize(null);
+            _ = AnalyticalStorage.ObjectSchema; // made on first use
         }
     }
 }

@@ -8,7 +8,7 @@ namespace ZenveRix.LightingModel
     {
         public static void Initialize()
         {
-            AnalyticalStorage.ViewSchema.GetType();
+            _ = AnalyticalStorage.ViewSchema; // made on first use
         }
 
         public static void ActivateView(UIApplication uiApplication, View view)

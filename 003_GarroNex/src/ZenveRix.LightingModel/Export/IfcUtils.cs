@@ -1,5 +1,3 @@
-using System.IO;
-
 using Autodesk.Revit.DB;
 
 namespace ZenveRix.LightingModel
@@ -9,10 +7,6 @@ namespace ZenveRix.LightingModel
         //! Экспорт вида в IFC средствами Revit: файл "<имя вида>.ifc" в папке folder
         public static void Export(Document document, View3D view, string folder)
         {
-            string fileName = view.Name;
-            foreach (char c in Path.GetInvalidFileNameChars())
-                fileName = fileName.Replace(c, '_');
-
             IFCExportOptions options = new IFCExportOptions();
             options.FilterViewId = view.Id;
 
@@ -20,7 +14,7 @@ namespace ZenveRix.LightingModel
             using (Transaction transaction = new Transaction(document, "ALVIRIA:IFC Export"))
             {
                 transaction.Start();
-                document.Export(folder, fileName + ".ifc", options);
+                document.Export(folder, view.Name + ".ifc", options);
                 transaction.Commit();
             }
         }

@@ -47,10 +47,8 @@ namespace ZenveRix.LightingModel
                 fileName = m_View.Name + Extension;
             else if (!Path.HasExtension(fileName))
                 fileName += Extension;
-            foreach (char c in Path.GetInvalidFileNameChars())
-                fileName = fileName.Replace(c, '_');
 
-            string path = Path.Combine(m_OutputFolder ?? string.Empty, fileName);
+            string path = Path.Combine(m_OutputFolder, fileName);
             if (uniqueFileName)
                 path = StringUtils.GetUniqueFilename(path);
 
@@ -71,7 +69,7 @@ namespace ZenveRix.LightingModel
                     foreach (var item in objects)
                     {
                         DirectShape directShape = item.Value;
-                        if (directShape == null || AnalyticalObjectEntityManager.GetTargetView(directShape) != m_View.Id)
+                        if (AnalyticalObjectEntityManager.GetTargetView(directShape) != m_View.Id)
                             continue;
 
                         WriteObject(writer, directShape);
@@ -90,8 +88,7 @@ namespace ZenveRix.LightingModel
             writer.WriteStartElement("Object");
             writer.WriteAttributeString("id", directShape.Id.IntegerValue.ToString());
             writer.WriteAttributeString("type", AnalyticalObjectEntityManager.GetObjectType(directShape).ToString());
-            ElementId parentId = AnalyticalObjectEntityManager.GetParent(directShape) ?? ElementId.InvalidElementId;
-            writer.WriteAttributeString("parent", parentId.IntegerValue.ToString());
+            writer.WriteAttributeString("parent", AnalyticalObjectEntityManager.GetParent(directShape).IntegerValue.ToString());
 
             Parameter diffuseReflection = directShape.LookupParameter(Constants.Parameter_DiffuseReflection);
             if (diffuseReflection != null)
