@@ -82,6 +82,21 @@ namespace LightingModel.Tests
         }
 
         [Fact]
+        public void FiveRaysAPointAreTheNormalAndItTurnedBothWaysAboutTheOtherAxes()
+        {
+            Assert.True(Module1.RotateAroundZ(XYZ.BasisX, 90d).IsAlmostEqualTo(XYZ.BasisY));
+            Assert.True(Module1.RotateAroundX(XYZ.BasisY, 90d).IsAlmostEqualTo(XYZ.BasisZ));
+            Assert.True(Module1.RotateAroundY(XYZ.BasisZ, 90d).IsAlmostEqualTo(XYZ.BasisX));
+
+            var scene = new Scene();
+            ExternalShellCalculator.Step = 1d;
+            ExternalShellCalculator.RaysCount = 5;
+            var calculator = new ExternalShellCalculator(scene.Document);
+            calculator.Prepare(scene.View);
+            Assert.Equal(5 * 2 * (10 * 11 + 10 * 4 + 11 * 4), calculator.GetSceneRaysCount());
+        }
+
+        [Fact]
         public void AViewThatIsNot3DOrEmptyGivesTheCalculatorsMessages()
         {
             var document = new Document();
