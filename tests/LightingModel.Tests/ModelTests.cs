@@ -31,7 +31,7 @@ namespace LightingModel.Tests
                 if (!urban)
                     Dialogs.Control<TabControl>(form, "tabControl").SelectedIndex = 1;
                 fill?.Invoke(form);
-                Dialogs.Control<Button>(form, urban ? "buttonUrbanPlaningStart" : "buttonSpacePlaningStart").PerformClick();
+                Dialogs.Click(form, urban ? "buttonUrbanPlaningStart" : "buttonSpacePlaningStart");
             });
         }
 
@@ -153,11 +153,12 @@ namespace LightingModel.Tests
         public void ClearingRemovesOutdatedObjectsOrTheWholeModel()
         {
             var s = new Scene();
+            string message = null;
+            Func<List<string>> clear = () => Dialogs.Answer(() => new ClearCommand().Execute(new ExternalCommandData(s.App), ref message, new ElementSet()));
+            Assert.Equal(new[] { "Очистка завершена. Удалено объектов: 0" }, clear());
             View model = CreateWithoutShell(s);
             s.Change(() => s.Document.Delete(model.Id));
-            string message = null;
-            var messages = Dialogs.Answer(() => new ClearCommand().Execute(new ExternalCommandData(s.App), ref message, new ElementSet()));
-            Assert.Equal(new[] { "Очистка завершена. Удалено объектов: 6" }, messages);
+            Assert.Equal(new[] { "Очистка завершена. Удалено объектов: 6" }, clear());
             Assert.Null(AnalyticalObjectsDataBase.GetAnalyticalObjects(s.Document));
 
             AnalyticalViewManager.ActivateView(s.App, s.View);

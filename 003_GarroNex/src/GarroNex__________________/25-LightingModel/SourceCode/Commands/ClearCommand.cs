@@ -54,7 +54,7 @@ namespace ZenveRix.LightingModel.Commands
 
 			var outdatedElementsIdsToRemove = new List<ElementId>();
 
-			foreach (var x in aoAssociatedData)
+			foreach (var x in aoAssociatedData ?? new())
 			{
 				Document doc = _CommandData.Application.ActiveUIDocument.Document;
 				ElementId id = AnalyticalObjectEntityManager.GetTargetView(x.Value);
