@@ -128,7 +128,7 @@ namespace LightingModel.Tests
                 var box = Dialogs.Control<TextBox>(form, "textBoxContent");
                 shown = box.Text;
                 box.Text = "Склад;STORE";
-                Dialogs.Control<Button>(form, "buttonOK").PerformClick();
+                Dialogs.Click(form, "buttonOK");
             }));
 
             Assert.Equal("Холл;HALL", shown);

@@ -54,5 +54,13 @@ namespace LightingModel.Tests
 
         public static T Control<T>(Form form, string name) where T : Control =>
             (T)form.Controls.Find(name, true).Single();
+
+        /// <summary>Clicks a button as a user can: only one that is shown inside its window's client area.</summary>
+        public static void Click(Form form, string name)
+        {
+            var button = Control<Button>(form, name);
+            Assert.True(button.Visible && form.RectangleToScreen(form.ClientRectangle).Contains(button.RectangleToScreen(button.ClientRectangle)), name + " lies outside its window");
+            button.PerformClick();
+        }
     }
 }

@@ -50,7 +50,7 @@ namespace LightingModel.Tests
             Assert.Equal(DialogResult.Cancel, Dialog(new ExportDialog(), form =>
             {
                 Dialogs.Control<CheckBox>(form, "checkBoxIFC").Checked = false;
-                Dialogs.Control<Button>(form, "buttonCancel").PerformClick();
+                Dialogs.Click(form, "buttonCancel");
             }));
             Assert.True(LAMSettings.ExportIfc && LAMSettings.ExportBimML);
 
@@ -58,7 +58,7 @@ namespace LightingModel.Tests
             Assert.Equal(DialogResult.OK, Dialog(dialog, form =>
             {
                 Dialogs.Control<CheckBox>(form, "checkBoxBimML").Checked = false;
-                Dialogs.Control<Button>(form, "buttonExport").PerformClick();
+                Dialogs.Click(form, "buttonExport");
             }));
             Assert.Equal(string.Empty, dialog.SelectedPath);
             Assert.False(LAMSettings.ExportBimML);
@@ -72,7 +72,7 @@ namespace LightingModel.Tests
             LAMSettings.Init();
             var dialog = new ExportDialog();
             Assert.Equal(DialogResult.OK, Dialog(dialog,
-                form => form.BeginInvoke((Action)(() => Dialogs.Control<Button>(form, "buttonExportAs").PerformClick())),
+                form => form.BeginInvoke((Action)(() => Dialogs.Click(form, "buttonExportAs"))),
                 browser =>
                 {
                     var owner = (FolderBrowserDialog)browser.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(browser);

@@ -46,13 +46,13 @@ namespace LightingModel.Tests
                     {
                         Click(form, "toolStripButtonRename");
                         Click(form, "toolStripButtonCreate");
-                        Dialogs.Control<Button>(form, "buttonSave").PerformClick();
+                        Dialogs.Click(form, "buttonSave");
                     });
                 },
                 form =>
                 {
                     Dialogs.Control<TextBox>(form, "textBoxName").Text = "Офис";
-                    Dialogs.Control<Button>(form, "buttonOK").PerformClick();
+                    Dialogs.Click(form, "buttonOK");
                 });
 
             LAMSettings.Init();
@@ -77,15 +77,15 @@ namespace LightingModel.Tests
                         Click(form, "toolStripButtonRename");
                         Click(form, "toolStripButtonRemove");
                         Click(form, "toolStripButtonCreate");
-                        Dialogs.Control<Button>(form, "buttonCancel").PerformClick();
+                        Dialogs.Click(form, "buttonCancel");
                     });
                 },
                 form =>
                 {
                     Dialogs.Control<TextBox>(form, "textBoxName").Text = "А";
-                    Dialogs.Control<Button>(form, "buttonOK").PerformClick();
+                    Dialogs.Click(form, "buttonOK");
                     refused = form.DialogResult == DialogResult.None && Dialogs.Control<Label>(form, "labelMessage").Visible;
-                    Dialogs.Control<Button>(form, "buttonCancel").PerformClick();
+                    Dialogs.Click(form, "buttonCancel");
                 });
 
             Assert.True(refused);

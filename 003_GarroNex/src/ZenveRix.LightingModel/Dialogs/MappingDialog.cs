@@ -125,7 +125,7 @@ namespace ZenveRix.LightingModel.Dialogs
             // 
             this.m_PanelButtons.Name = "panelButtons";
             this.m_PanelButtons.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.m_PanelButtons.Height = 36;
+            this.m_PanelButtons.Size = new System.Drawing.Size(500, 36);
             this.m_PanelButtons.Controls.Add(this.m_ButtonSave);
             this.m_PanelButtons.Controls.Add(this.m_ButtonCancel);
             // 
