@@ -27,7 +27,7 @@ namespace LightingModel.Tests
             var document = new Document();
             var transaction = new Transaction(document, "seed");
             transaction.Start();
-            MappingManager.SetDictionaries(document, names.ToDictionary(n => n, n => n + ";1"));
+            Assert.True(MappingManager.SetDictionaries(document, names.ToDictionary(n => n, n => n + ";1")));
             transaction.Commit();
             return document;
         }
@@ -89,6 +89,8 @@ namespace LightingModel.Tests
                 });
 
             Assert.True(refused);
+            // Outside a transaction nothing can be stored, and the store says so
+            Assert.False(MappingManager.SetDictionaries(document, new Dictionary<string, string> { { "В", "В;1" } }));
             Assert.Equal(new[] { "А", "Б" }, MappingManager.GetDictionaries(document).Keys);
         }
 

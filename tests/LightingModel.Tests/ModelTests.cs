@@ -35,6 +35,17 @@ namespace LightingModel.Tests
             });
         }
 
+        // A step that is no number is refused at Start: the dialog stays open, then starts with the step put back
+        private static Action<Form> RefusingStep(string box, string button, string text) => form =>
+        {
+            var step = Dialogs.Control<TextBox>(form, box);
+            string valid = step.Text;
+            step.Text = text;
+            Dialogs.Click(form, button);
+            Assert.True(form.Visible && form.DialogResult == DialogResult.None, text);
+            step.Text = valid;
+        };
+
         // A space planning model without shell, as CreateModelFromFormsAndTopology builds it
         internal static View CreateWithoutShell(Scene s)
         {
@@ -48,7 +59,7 @@ namespace LightingModel.Tests
         public void AnUrbanPlanningModelHoldsTheFormsAndWhatTheRaysHit()
         {
             var s = new Scene();
-            CreateDialog(s, true);
+            CreateDialog(s, true, RefusingStep("textBoxUrbanPlaningStep", "buttonUrbanPlaningStart", ""));
             Assert.Equal(AnalyticalModelType.UrbanPlaning, LAMSettings.ModelType);
             s.Trace();
             Assert.Empty(s.Request(RequestId.CreateLightingModel));
@@ -78,7 +89,7 @@ namespace LightingModel.Tests
         public void ASpacePlanningModelAddsRoomsDoorsWindowsAndStairs()
         {
             var s = new Scene();
-            CreateDialog(s, false);
+            CreateDialog(s, false, RefusingStep("textBoxSpacePlaningStep", "buttonSpacePlaningStart", "abc"));
             Assert.Equal(AnalyticalModelType.SpacePlaning, LAMSettings.ModelType);
             s.Trace();
             Assert.Empty(s.Request(RequestId.CreateLightingModel));

@@ -36,6 +36,7 @@ namespace ZenveRix
         public static string Message_ViewIsNot3D = "Активный вид не является трехмерным.";
         public static string Message_RibbonTabNameEmpty = "Недопустимое имя вкладки.";
         public static string Message_MappingDictLoadError = "Не удалось загрузить словарь маппинга.";
+        public static string Message_MappingDictSaveError = "Не удалось сохранить словари маппинга.";
         public static string Message_ModelFormalCheckSucceed = "Формальная проверка модели успешно завершена.";
         public static string Message_ModelFormalCheckFailed = "Модель не прошла формальную проверку.";
 

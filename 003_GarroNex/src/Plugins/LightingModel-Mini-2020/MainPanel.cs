@@ -215,6 +215,7 @@ namespace ZenveRix.LightingModel
 			SetupModelPropertiesPanel();
 			SetupGroupPanel();
 			SetupReflectionsPanel();
+			SetupRoomMappingPanel();
 
 			m_MainScroll.Content = m_MainPanel;
 			this.Content = m_MainScroll;
@@ -964,6 +965,7 @@ namespace ZenveRix.LightingModel
 
 		public void UpdateMapping(string dictName)
 		{
+			m_RoomMappingTBX.Text = dictName;
 			if (string.IsNullOrEmpty(dictName))
 			{
 				if (m_ReflectionTypeCBX.Items.Contains(Constants.PropertiesDockablePane_Reflection_Mapping_Type_Property_Value))

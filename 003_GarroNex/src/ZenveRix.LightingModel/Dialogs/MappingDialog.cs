@@ -305,7 +305,12 @@ namespace ZenveRix.LightingModel.Dialogs
 
             Transaction transaction = new Transaction(m_Document, Constants.MappingDialog_DictSaveTransactionName);
             transaction.Start();
-            MappingManager.SetDictionaries(m_Document, dicts);
+            if (!MappingManager.SetDictionaries(m_Document, dicts))
+            {
+                transaction.RollBack();
+                Utils.MessageBoxUtils.ShowMessageBox(Constants.Message_MappingDictSaveError);
+                return;
+            }
             transaction.Commit();
 
             this.DialogResult = DialogResult.OK;

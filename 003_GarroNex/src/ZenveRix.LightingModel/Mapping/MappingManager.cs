@@ -84,7 +84,7 @@ namespace ZenveRix.LightingModel.Mapping
             return dictionaryies;
         }
 
-        public static void SetDictionaries(Document document, IDictionary<string, string> dictionaries)
+        public static bool SetDictionaries(Document document, IDictionary<string, string> dictionaries)
         {
             Entity entity = null;
             if (s_MappingContainerEntitySchema == null)
@@ -109,8 +109,10 @@ namespace ZenveRix.LightingModel.Mapping
                 }
                 catch (System.Exception)
                 {
+                    return false;
                 }
             }
+            return true;
         }
 
         public static bool AddDictionary(Document document, string dictName, string dictContent)

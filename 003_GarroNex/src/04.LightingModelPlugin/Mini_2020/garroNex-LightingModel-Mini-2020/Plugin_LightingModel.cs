@@ -279,6 +279,7 @@ namespace ZenveRix
             Constants.Message_ViewIsNot3D = global::Localizer.LOC("lm_message_active_view_is_not_3d");
             Constants.Message_RibbonTabNameEmpty = global::Localizer.LOC("lm_message_ribbon_tab_name_is_invalid");
             Constants.Message_MappingDictLoadError = global::Localizer.LOC("lm_message_mapping_dict_load_error");
+            Constants.Message_MappingDictSaveError = global::Localizer.LOC("lm_message_mapping_dict_save_error");
             Constants.Message_ModelFormalCheckSucceed = global::Localizer.LOC("lm_message_formal_model_check_was_succeed");
             Constants.Message_ModelFormalCheckFailed = global::Localizer.LOC("lm_message_formal_model_check_was_failed");
             Constants.ManagePanel_LightingModelPanelTitle = global::Localizer.LOC("lm_manage_panel_lightingmodel_panel_title");

@@ -97,8 +97,7 @@ namespace ZenveRix.DockablePaneHelpers
 				}
 				else
 				{
-					var actualHeight = this.RenderSize;
-					this.Height = actualHeight.Height;
+					this.Height = double.NaN;
 					ChangeHeaderImage(true);
 				}
 			}

@@ -321,9 +321,13 @@ namespace ZenveRix.LightingModel.Dialogs
         /// <summary>
         /// Сохранить настройки вкладки модели градостроительного планирования.
         /// </summary>
-        protected void SaveUrbanPlaning()
+        /// <returns>false, если шаг не является числом: настройки не сохранены.</returns>
+        protected bool SaveUrbanPlaning()
         {
-            LAMSettings.Step = double.Parse(textBoxUrbanPlaningStep.Text, NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
+            double step;
+            if (!double.TryParse(textBoxUrbanPlaningStep.Text, NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"), out step))
+                return false;
+            LAMSettings.Step = step;
 
             if (comboBoxUrbanPlaningPrecision.SelectedIndex == 0)
             {
@@ -343,14 +347,19 @@ namespace ZenveRix.LightingModel.Dialogs
             LAMSettings.Forms = checkBoxUrbanPlaningForms.Checked;
             LAMSettings.Shell = checkBoxUrbanPlaningShell.Checked;
             LAMSettings.ModelType = AnalyticalModelType.UrbanPlaning;
+            return true;
         }
 
         /// <summary>
         /// Сохранить настройки вкладки модели пространственного планирования.
         /// </summary>
-        protected void SaveSpacePlaning()
+        /// <returns>false, если шаг не является числом: настройки не сохранены.</returns>
+        protected bool SaveSpacePlaning()
         {
-            LAMSettings.Step = double.Parse(textBoxSpacePlaningStep.Text, NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"));
+            double step;
+            if (!double.TryParse(textBoxSpacePlaningStep.Text, NumberStyles.Float, CultureInfo.CreateSpecificCulture("en-US"), out step))
+                return false;
+            LAMSettings.Step = step;
 
             if (comboBoxSpacePlaningPrecision.SelectedIndex == 0)
             {
@@ -383,6 +392,7 @@ namespace ZenveRix.LightingModel.Dialogs
             }
 
             LAMSettings.ModelType = AnalyticalModelType.SpacePlaning;
+            return true;
         }
 
         /// <summary>
@@ -926,7 +936,8 @@ namespace ZenveRix.LightingModel.Dialogs
         /// <param name="e">Аргументы.</param>
         private void ButtonUrbanPlaningStart_Click(object sender, EventArgs e)
         {
-            SaveUrbanPlaning();
+            if (!SaveUrbanPlaning())
+                return;
             this.DialogResult = DialogResult.OK;
             this.Close();
         }
@@ -949,7 +960,8 @@ namespace ZenveRix.LightingModel.Dialogs
         /// <param name="e">Аргументы.</param>
         private void ButtonSpacePlaningStart_Click(object sender, EventArgs e)
         {
-            SaveSpacePlaning();
+            if (!SaveSpacePlaning())
+                return;
             this.DialogResult = DialogResult.OK;
             this.Close();
         }
