@@ -36,22 +36,22 @@ namespace LightingModel.Tests
             Dialogs.Answer(() => { s.Handler.Request.Make(id); s.Handler.Execute(s.App); }, respondent);
 
         [Fact]
-        public void MappingUpdateMarksTheSpacesByTheViewsDictionary_AndRoomResetClearsThem()
+        public void ApplyDictionaryMarksTheSpacesByTheViewsDictionary_AndApplySpaceColoringClearsThem()
         {
             var s = new Scene();
             s.Change(() => { MappingManager.SetDictionaries(s.Document, new Dictionary<string, string> { { "Офис", "Холл;HALL" } }); return 0; });
             LAMSettings.Init();
             LAMSettings.Shell = false;
             LAMSettings.Mapping = "Офис";
-            Assert.Empty(s.Request(RequestId.CreateModelFromFormsAndTopology));
+            Assert.Empty(s.Request(RequestId.CreateLightingModel));
             Assert.True(Dictionary.Parse("Кабинет;OFFICE")); // the dictionary in use is not the view's
 
-            Assert.Empty(s.Request(RequestId.MappingUpdate));
+            Assert.Empty(s.Request(RequestId.ApplyDictionary));
             Assert.Equal("Alviria.Abstract.Space.Valid", Paint(s, s.Hall));
             Assert.Equal("Alviria.Abstract.Space.Invalid", Paint(s, s.Office));
             Assert.Equal("", Paint(s, s.Door));
 
-            Assert.Empty(s.Request(RequestId.RoomReset));
+            Assert.Empty(s.Request(RequestId.ApplySpaceColoring));
             Assert.Equal("", Paint(s, s.Hall) + Paint(s, s.Office));
         }
 
@@ -64,13 +64,13 @@ namespace LightingModel.Tests
             Reflect(s, s.Office, 0.2, 0.75); // on the lower edges of their bands
             Func<string> paints = () => string.Join(" ", Paint(s, s.Hall), Paint(s, s.Office), Paint(s, s.Door));
 
-            Assert.Empty(s.Request(RequestId.DiffuseUpdate));
+            Assert.Empty(s.Request(RequestId.DiffuseReflection));
             Assert.Equal($"{Diffuse}{0.4} {Diffuse}{0.2} {Diffuse}0", paints());
-            Assert.Empty(s.Request(RequestId.DayLightUpdate));
+            Assert.Empty(s.Request(RequestId.DirectReflection));
             Assert.Equal($"{Direct}{0.25} {Direct}{0.75} {Direct}0", paints());
 
             Reflect(s, s.Office, 0.9, 0.2);
-            Assert.Empty(s.Request(RequestId.TotalUpdate));
+            Assert.Empty(s.Request(RequestId.TotalReflection));
             Assert.Equal("Alviria.Abstract.Total.Valid Alviria.Abstract.Total.Invalid Alviria.Abstract.Total.Valid", paints());
         }
 
@@ -80,24 +80,24 @@ namespace LightingModel.Tests
             var s = new Scene();
             ModelTests.CreateWithoutShell(s);
             Reflect(s, s.Mass, 0.6, 0.5); // the form is the model's last object: the others were painted before it
-            Assert.Equal(new[] { OutOfRange }, s.Request(RequestId.DiffuseUpdate));
+            Assert.Equal(new[] { OutOfRange }, s.Request(RequestId.DiffuseReflection));
             Reflect(s, s.Mass, -0.3, 0.2);
-            Assert.Equal(new[] { OutOfRange }, s.Request(RequestId.DayLightUpdate));
+            Assert.Equal(new[] { OutOfRange }, s.Request(RequestId.DirectReflection));
 
             Assert.All(new Element[] { s.Hall, s.Office, s.Door, s.Window, s.Stairs, s.Mass }, e => Assert.Equal("", Paint(s, e)));
         }
 
         [Fact]
-        public void RoomResetClearsOnlyTheSpaces_ReflectionResetEveryObject()
+        public void ApplySpaceColoringClearsOnlyTheSpaces_ApplyShellColoringEveryObject()
         {
             var s = new Scene();
             ModelTests.CreateWithoutShell(s);
             var objects = new Element[] { s.Hall, s.Office, s.Door, s.Window, s.Stairs, s.Mass };
-            Assert.Empty(s.Request(RequestId.TotalUpdate));
+            Assert.Empty(s.Request(RequestId.TotalReflection));
 
-            Assert.Empty(s.Request(RequestId.RoomReset));
+            Assert.Empty(s.Request(RequestId.ApplySpaceColoring));
             Assert.Equal(new[] { "", "" }.Concat(Enumerable.Repeat("Alviria.Abstract.Total.Valid", 4)), objects.Select(e => Paint(s, e)));
-            Assert.Empty(s.Request(RequestId.ReflectionReset));
+            Assert.Empty(s.Request(RequestId.ApplyShellColoring));
             Assert.All(objects, e => Assert.Equal("", Paint(s, e)));
         }
 

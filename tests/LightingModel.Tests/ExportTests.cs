@@ -84,8 +84,8 @@ namespace LightingModel.Tests
 
         [Theory]
         [InlineData(RequestId.ExportModel, ".ifc", ".xml")]
-        [InlineData(RequestId.ExportModelAsBimML, ".xml")]
-        [InlineData(RequestId.ExportModelAsIfc, ".ifc")]
+        [InlineData(RequestId.ExportBimML, ".xml")]
+        [InlineData(RequestId.ExportIFC, ".ifc")]
         public void EachRequestWritesItsFormatsNamedAfterTheView(RequestId request, params string[] extensions)
         {
             var s = Model();
@@ -101,8 +101,8 @@ namespace LightingModel.Tests
             DirectShape hall = AnalyticalObjectsDataBase.GetAnalyticalObjects(s.Document).Values.Single(o => AnalyticalObjectEntityManager.GetParent(o) == s.Hall.Id);
             s.Change(() => hall.LookupParameter(Constants.Parameter_DiffuseReflection).Set(0.25));
 
-            Assert.Empty(s.Request(RequestId.ExportModelAsBimML));
-            Assert.Empty(s.Request(RequestId.ExportModelAsBimML));
+            Assert.Empty(s.Request(RequestId.ExportBimML));
+            Assert.Empty(s.Request(RequestId.ExportBimML));
             Assert.Equal(new[] { view.Name + "(1).xml", view.Name + ".xml" }, Written);
 
             XElement root = XDocument.Load(Path.Combine(m_Folder, view.Name + ".xml")).Root;
@@ -126,7 +126,7 @@ namespace LightingModel.Tests
             var shapes = AnalyticalObjectsDataBase.GetAnalyticalObjects(s.Document).Values.ToList();
             var faces = shapes.Select(FacesCount).ToList();
 
-            Assert.Empty(s.Request(RequestId.ExportModelAsIfc));
+            Assert.Empty(s.Request(RequestId.ExportIFC));
 
             var lines = File.ReadAllLines(Path.Combine(m_Folder, s.ActiveView.Name + ".ifc"));
             Assert.Equal(shapes.Select(o => o.Id.ToString()), lines.Where(l => l.StartsWith("ELEMENT;")).Select(l => l.Split(';')[1]));
@@ -141,11 +141,11 @@ namespace LightingModel.Tests
             var s = Model();
             var family = new UIApplication(new Document("", true));
             var handler = new ExternalEventHandler();
-            handler.Request.Make(RequestId.ExportModelAsBimML);
+            handler.Request.Make(RequestId.ExportBimML);
             Assert.Equal(new[] { "Активный документ является документом семейства. Экспорт недоступен." }, Dialogs.Answer(() => handler.Execute(family)));
 
             AnalyticalViewManager.ActivateView(s.App, s.View);
-            Assert.Equal(new[] { "Активный вид не является светотехнической моделью." }, s.Request(RequestId.ExportModelAsBimML));
+            Assert.Equal(new[] { "Активный вид не является светотехнической моделью." }, s.Request(RequestId.ExportBimML));
             Assert.Empty(Written);
         }
     }

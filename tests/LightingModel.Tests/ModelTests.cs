@@ -46,12 +46,12 @@ namespace LightingModel.Tests
             step.Text = valid;
         };
 
-        // A space planning model without shell, as CreateModelFromFormsAndTopology builds it
+        // A space planning model without shell, as CreateLightingModel builds it
         internal static View CreateWithoutShell(Scene s)
         {
             LAMSettings.Init();
             LAMSettings.Shell = false;
-            Assert.Empty(s.Request(RequestId.CreateModelFromFormsAndTopology));
+            Assert.Empty(s.Request(RequestId.CreateLightingModel));
             return s.ActiveView;
         }
 
@@ -109,7 +109,7 @@ namespace LightingModel.Tests
             var s = new Scene();
             CreateDialog(s, false, form => Dialogs.Control<CheckBox>(form, "checkBoxSpacePlaningShell").Checked = false);
             Assert.False(LAMSettings.Shell);
-            Assert.Empty(s.Request(RequestId.CreateModelFromFormsAndTopology));
+            Assert.Empty(s.Request(RequestId.CreateLightingModel));
 
             var kinds = Model(s, s.ActiveView);
             Assert.Equal(new[] { s.Hall.Id, s.Office.Id, s.Door.Id, s.Window.Id, s.Stairs.Id, s.Mass.Id }.OrderBy(id => id.IntegerValue), kinds.Keys.OrderBy(id => id.IntegerValue));
@@ -180,7 +180,7 @@ namespace LightingModel.Tests
         }
 
         [Fact]
-        public void GroupResetShowsTheHiddenMembers()
+        public void UnhideGroupsShowsTheHiddenMembers()
         {
             var s = new Scene();
             View model = CreateWithoutShell(s);
@@ -188,7 +188,7 @@ namespace LightingModel.Tests
             var ids = AnalyticalObjectsDataBase.GetAnalyticalObjects(s.Document).Keys.Take(2).ToList();
             s.Change(() => { model.HideElements(ids); return 0; });
 
-            Assert.Empty(s.Request(RequestId.GroupReset));
+            Assert.Empty(s.Request(RequestId.UnhideGroups));
             Assert.All(ids, id => Assert.False(s.Document.GetElement(id).IsHidden(model)));
         }
 

@@ -97,19 +97,19 @@ namespace ZenveRix.LightingModel.Commands
 			}
 
 
-			if (LAMSettings.ModelType == AnalyticalModelType.Mini)
+			if (LAMSettings.ModelType == AnalyticalModelType.UrbanPlaning)
 			{
 				if (LAMSettings.Forms || LAMSettings.Shell)
-					Plugin_LightingModel.MakeRequest(RequestId.CreateModel);
+					Plugin_LightingModel.MakeRequest(RequestId.StartCalculation);
 			}
 			else
 			{
 				if (LAMSettings.Shell)
-					Plugin_LightingModel.MakeRequest(RequestId.CreateModel);
+					Plugin_LightingModel.MakeRequest(RequestId.StartCalculation);
 				else
 				{
 					if (LAMSettings.Topology || LAMSettings.Spaces || LAMSettings.Stairs)
-						Plugin_LightingModel.MakeRequest(RequestId.CreateModelFromFormsAndTopology);
+						Plugin_LightingModel.MakeRequest(RequestId.CreateLightingModel);
 					else
 						return Result.Failed;
 				}

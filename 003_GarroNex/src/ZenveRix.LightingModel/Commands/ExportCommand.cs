@@ -75,9 +75,9 @@ namespace ZenveRix.LightingModel.Commands
 				if (LAMSettings.ExportIfc && LAMSettings.ExportBimML)
 					Plugin_LightingModel.MakeRequest(RequestId.ExportModel);
 				else if (LAMSettings.ExportIfc)
-					Plugin_LightingModel.MakeRequest(RequestId.ExportModelAsIfc);
+					Plugin_LightingModel.MakeRequest(RequestId.ExportIFC);
 				else if (LAMSettings.ExportBimML)
-					Plugin_LightingModel.MakeRequest(RequestId.ExportModelAsBimML);
+					Plugin_LightingModel.MakeRequest(RequestId.ExportBimML);
 				else
 					return Result.Cancelled;
 

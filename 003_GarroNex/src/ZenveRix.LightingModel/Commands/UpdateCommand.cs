@@ -74,7 +74,7 @@ namespace ZenveRix.LightingModel.Commands
 			// Тип модели
 			LAMSettings.ModelType = (AnalyticalModelType) AnalyticalViewEntityManager.GetModelTypeProperty(view);
 
-			if (LAMSettings.ModelType == AnalyticalModelType.Full)
+			if (LAMSettings.ModelType == AnalyticalModelType.SpacePlaning)
 			{
 				// Лестницы и Помещения и Топология
 				LAMSettings.Stairs = AnalyticalViewEntityManager.GetStairsProperty(view);

@@ -982,10 +982,10 @@ namespace ZenveRix.LightingModel {
                     case RequestId.ModelClear:
                         this.Clear(_Document);
                         break;
-                    case RequestId.ExportBimml:
+                    case RequestId.ExportBimML:
                         this.ExportBimML(uiapp);
                         break;
-                    case RequestId.ImportBimml:
+                    case RequestId.Import:
                         MessageBoxUtils.ShowMessageBox("Импорт не реализован");
                         break;
                     case RequestId.TopologyCalculation:
@@ -1021,7 +1021,7 @@ namespace ZenveRix.LightingModel {
                     case RequestId.BuildExternalShell:
                         this.BuildExternalShell(uiapp);
                         break;
-                    case RequestId.TupologyFinalCalculation:
+                    case RequestId.TopologyFinalCalculation:
                         this.BuildTopology(uiapp);
                         break;
                     case RequestId.ModelCalculation:

@@ -67,7 +67,7 @@ namespace ZenveRix.LightingModel
 			{
 				LAMSettings.ViewToUpdate = viewToUpdate.Id;
 				AnalyticalViewManager.ActivateView(uiApplication, (View)parentView);
-				if (LAMSettings.ModelType == AnalyticalModelType.UrbanModel)
+				if (LAMSettings.ModelType == AnalyticalModelType.UrbanPlaning)
 				{
 					if (LAMSettings.Forms || LAMSettings.Shell)
 						Plugin_LightingModel.MakeRequest(RequestId.StartCalculation);
@@ -846,7 +846,7 @@ namespace ZenveRix.LightingModel
 				#endregion
 			}
 
-			if (lightingModelTopology.Type == AnalyticalModelType.AnalyticalBuildingModel)
+			if (lightingModelTopology.Type == AnalyticalModelType.SpacePlaning)
 			{
 				#region задание правильных окон и дверей из коллекторов в случае, если они не указаны пользователем 
 				if (LAMSettings.Topology)
@@ -1352,7 +1352,7 @@ namespace ZenveRix.LightingModel
 					case RequestId.Clear:
 						Clear(document);
 						break;
-					case RequestId.ExportBimML:
+					case RequestId.ExportModel:
 						ExportBimML(uiapp);
 						ExportIFC(document);
 						break;
@@ -1399,7 +1399,7 @@ namespace ZenveRix.LightingModel
 					case RequestId.CreateLightingModel:
 						Build(uiapp);
 						break;
-					case RequestId.ExportBimML_part:
+					case RequestId.ExportBimML:
 						ExportBimML(uiapp);
 						break;
 					case RequestId.UpdateModel:

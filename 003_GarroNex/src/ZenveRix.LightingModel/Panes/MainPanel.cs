@@ -111,12 +111,12 @@ namespace ZenveRix.LightingModel
 		#region Methods - event
 		private void OnGroupApplyButtonClick(object sender, RoutedEventArgs e)
 		{
-			Plugin_LightingModel.MakeRequest(RequestId.GroupApply);
+			Plugin_LightingModel.MakeRequest(RequestId.HideGroups);
 		}
 
 		private void OnGroupResetButtonClick(object sender, RoutedEventArgs e)
 		{
-			Plugin_LightingModel.MakeRequest(RequestId.GroupReset);
+			Plugin_LightingModel.MakeRequest(RequestId.UnhideGroups);
 
 			List<GroupListViewItem> _items = new List<GroupListViewItem>();
 			foreach (GroupListViewItem item in m_GroupListView.Items)
@@ -135,24 +135,24 @@ namespace ZenveRix.LightingModel
 		private void OnReflectionApplyButtonClick(object sender, System.Windows.RoutedEventArgs e)
 		{
 			if (m_ReflectionTypeCBX.SelectedIndex == 0)
-				Plugin_LightingModel.MakeRequest(RequestId.DiffuseUpdate);
+				Plugin_LightingModel.MakeRequest(RequestId.DiffuseReflection);
 			else
-				Plugin_LightingModel.MakeRequest(RequestId.DayLightUpdate);
+				Plugin_LightingModel.MakeRequest(RequestId.DirectReflection);
 		}
 
 		private void OnReflectionResetButtonClick(object sender, System.Windows.RoutedEventArgs e)
 		{
-			Plugin_LightingModel.MakeRequest(RequestId.ReflectionReset);
+			Plugin_LightingModel.MakeRequest(RequestId.ApplyShellColoring);
 		}
 
 		private void OnRoomMappingApplyButtonClick(object sender, System.Windows.RoutedEventArgs e)
 		{
-			Plugin_LightingModel.MakeRequest(RequestId.MappingUpdate);
+			Plugin_LightingModel.MakeRequest(RequestId.ApplyDictionary);
 		}
 
 		private void OnRoomResetButtonClick(object sender, System.Windows.RoutedEventArgs e)
 		{
-			Plugin_LightingModel.MakeRequest(RequestId.RoomReset);
+			Plugin_LightingModel.MakeRequest(RequestId.ApplySpaceColoring);
 		}
 
 		private void OnReflectionComboboxSelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -167,7 +167,7 @@ namespace ZenveRix.LightingModel
 
 		private void OnTreeViewItemChanged(object sender, RoutedEventArgs e)
 		{
-			Plugin_LightingModel.MakeRequest(RequestId.GroupApply);
+			Plugin_LightingModel.MakeRequest(RequestId.HideGroups);
 		}
 
 
@@ -789,7 +789,7 @@ namespace ZenveRix.LightingModel
 				m_DirectColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 				m_MappingColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 				m_TotalColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
-				Plugin_LightingModel.MakeRequest(RequestId.ReflectionReset);
+				Plugin_LightingModel.MakeRequest(RequestId.ApplyShellColoring);
 			}
 			else if (m_ReflectionTypeCBX.SelectedIndex == 1)
 			{
@@ -797,7 +797,7 @@ namespace ZenveRix.LightingModel
 				m_DirectColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 				m_MappingColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 				m_TotalColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
-				Plugin_LightingModel.MakeRequest(RequestId.DiffuseUpdate);
+				Plugin_LightingModel.MakeRequest(RequestId.DiffuseReflection);
 			}
 			else if (m_ReflectionTypeCBX.SelectedIndex == 2)
 			{
@@ -805,7 +805,7 @@ namespace ZenveRix.LightingModel
 				m_DirectColorScaleGrid.Visibility = System.Windows.Visibility.Visible;
 				m_MappingColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 				m_TotalColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
-				Plugin_LightingModel.MakeRequest(RequestId.DayLightUpdate);
+				Plugin_LightingModel.MakeRequest(RequestId.DirectReflection);
 			}
 			else if (m_ReflectionTypeCBX.SelectedIndex == 3)
 			{
@@ -813,7 +813,7 @@ namespace ZenveRix.LightingModel
 				m_DirectColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 				m_MappingColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 				m_TotalColorScaleGrid.Visibility = System.Windows.Visibility.Visible;
-				Plugin_LightingModel.MakeRequest(RequestId.TotalUpdate);
+				Plugin_LightingModel.MakeRequest(RequestId.TotalReflection);
 			}
 			else
 			{
@@ -821,7 +821,7 @@ namespace ZenveRix.LightingModel
 				m_DirectColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 				m_MappingColorScaleGrid.Visibility = System.Windows.Visibility.Visible;
 				m_TotalColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
-				Plugin_LightingModel.MakeRequest(RequestId.MappingUpdate);
+				Plugin_LightingModel.MakeRequest(RequestId.ApplyDictionary);
 			}
 		}
 

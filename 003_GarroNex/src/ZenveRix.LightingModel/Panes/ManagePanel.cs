@@ -206,9 +206,9 @@ namespace ZenveRix.LightingModel
 			AddRequestButton(m_ButtonsGrid, Constants.ManagePanel_CheckButtonTitle, RequestId.ModelCheck);
 			AddRequestButton(m_ButtonsGrid, Constants.ManagePanel_DiffuseReflectionButtonTitle, RequestId.DiffuseReflection);
 			AddRequestButton(m_ButtonsGrid, Constants.ManagePanel_DirectReflectionButtonTitle, RequestId.DirectReflection);
-			AddRequestButton(m_ButtonsGrid, Constants.ManagePanel_ExportBimMLButtonTitle, RequestId.ExportBimml);
+			AddRequestButton(m_ButtonsGrid, Constants.ManagePanel_ExportBimMLButtonTitle, RequestId.ExportBimML);
 			AddRequestButton(m_ButtonsGrid, Constants.ManagePanel_ExportIFCButtonTitle, RequestId.ExportIFC);
-			AddRequestButton(m_ButtonsGrid, Constants.ManagePanel_ImportButtonTitle, RequestId.ImportBimml);
+			AddRequestButton(m_ButtonsGrid, Constants.ManagePanel_ImportButtonTitle, RequestId.Import);
 			AddRequestButton(m_ButtonsGrid, Constants.ManagePanel_MappingDictionaryImportButtonTitle, RequestId.DictionaryImport);
 			AddRequestButton(m_ButtonsGrid, Constants.ManagePanel_MappingDictionaryEditButtonTitle, RequestId.DictionaryEdit);
 			AddRequestButton(m_ButtonsGrid, Constants.ManagePanel_MappingDictionaryCheckButtonTitle, RequestId.ApplyDictionary);

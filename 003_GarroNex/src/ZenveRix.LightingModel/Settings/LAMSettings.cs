@@ -53,7 +53,7 @@ namespace ZenveRix.LightingModel
             ExportIfc = true;
             ExportBimML = true;
             ViewToUpdate = ElementId.InvalidElementId;
-            ModelType = AnalyticalModelType.topologyAndAnalyticalGeometry;
+            ModelType = AnalyticalModelType.SpacePlaning;
         }
     }
 }

@@ -1,7 +1,6 @@
 namespace ZenveRix.LightingModel
 {
-    //Requests to the external event handlers. The names that the commands and panes send stand for the
-    //request that ExternalEventHandler handles under its own name.
+    //Requests to the external event handlers: ExternalEventHandler and DockableManagePaneRequestHandler
     public enum RequestId
     {
         None = 0,
@@ -11,7 +10,7 @@ namespace ZenveRix.LightingModel
         StartTopology,
         Calculation,
         Clear,
-        ExportBimML,
+        ExportModel,
         Import,
         Finish,
         StartService,
@@ -28,7 +27,7 @@ namespace ZenveRix.LightingModel
         CreateExternalShell,
         CreateTopology,
         CreateLightingModel,
-        ExportBimML_part,
+        ExportBimML,
         UpdateModel,
         ApplyShellColoring,
         ApplyTopologyColoring,
@@ -40,41 +39,18 @@ namespace ZenveRix.LightingModel
         // DockableManagePaneRequestHandler
         CalculationClear,
         ModelClear,
-        ExportBimml,
-        ImportBimml,
         TopologyCalculation,
         CalculationInfo,
         RayTraceNext,
         BuildExternalShell,
-        TupologyFinalCalculation,
+        TopologyFinalCalculation,
         ModelCalculation,
-
-        // Sent by the commands and the Properties pane
-        CreateModel = StartCalculation,
-        CreateModelFromFormsAndTopology = CreateLightingModel,
-        ExportModel = ExportBimML,
-        ExportModelAsIfc = ExportIFC,
-        ExportModelAsBimML = ExportBimML_part,
-        GroupApply = HideGroups,
-        GroupReset = UnhideGroups,
-        DiffuseUpdate = DiffuseReflection,
-        DayLightUpdate = DirectReflection,
-        TotalUpdate = TotalReflection,
-        ReflectionReset = ApplyShellColoring,
-        RoomReset = ApplySpaceColoring,
-        MappingUpdate = ApplyDictionary,
     }
 
     //Model types, stored on the analytical view as an int
     public enum AnalyticalModelType
     {
         UrbanPlaning = 1,
-        UrbanModel = UrbanPlaning,
-        Mini = UrbanPlaning,
-
         SpacePlaning = 2,
-        AnalyticalBuildingModel = SpacePlaning,
-        Full = SpacePlaning,
-        topologyAndAnalyticalGeometry = SpacePlaning,
     }
 }
