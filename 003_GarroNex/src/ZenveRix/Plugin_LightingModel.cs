@@ -140,10 +140,8 @@ namespace ZenveRix
                 m_AssemblyPath,
                 commandName)
             {
-                Image  = GetIcon(Path.Combine(m_AssemblyDirectory, smallIconPath))
-                         as ImageSource,
-                LargeImage = GetIcon(Path.Combine(m_AssemblyDirectory, largeIconPath)) 
-                             as ImageSource,
+                Image = GetIcon(Path.Combine(m_AssemblyDirectory, smallIconPath)),
+                LargeImage = GetIcon(Path.Combine(m_AssemblyDirectory, largeIconPath)),
                 AvailabilityClassName = commandAvailName,
                 ToolTip = tooltip
             };
@@ -164,11 +162,11 @@ namespace ZenveRix
 
             commandAvailName = PropertiesCommandAvail.FullClassName;
             commandName = PropertiesCommand.FullClassName;
-            largeIconPath = @"Ico\properties-L.png";
-            smallIconPath = @"Ico\properties-S.png";
+            largeIconPath = PropertiesCommand.LargeIconRelativePath;
+            smallIconPath = PropertiesCommand.SmallIconRelativePath;
             tooltip = Constants.PropertiesButtonTooltip;
             title = Constants.PropertiesButtonTitle;
-            code = "8";
+            code = PropertiesCommand.CodeMini;
             AddButton(code, title, tooltip, smallIconPath, largeIconPath, commandName, commandAvailName);
         }
 
@@ -178,9 +176,8 @@ namespace ZenveRix
             if (!TryCreateRibbonTab())
                 return;
             
-            var ribbonPanel = TryCreateRibbonPanel();
-            m_RibbonPanel = ribbonPanel;
-            if (ribbonPanel == null)
+            m_RibbonPanel = TryCreateRibbonPanel();
+            if (m_RibbonPanel == null)
                 return;
 
             SetupButtons();
@@ -188,17 +185,14 @@ namespace ZenveRix
 
         private void CreateDockablePane()
         {
-            IDockablePaneProvider provider = null;
-
             m_PropertiesDockablePane = new PropertiesDockablePane();
             PropertiesDockablePane.SetPaneName(Constants.ApplicationName);
             m_DockableManagePanel = new LightningModelManagePanel();
 
             try
             {
-                provider = m_PropertiesDockablePane;
                 m_ControlledApplication.RegisterDockablePane(PropertiesDockablePane.GetPaneId(),
-                    PropertiesDockablePane.GetPaneName(), provider);
+                    PropertiesDockablePane.GetPaneName(), m_PropertiesDockablePane);
                 m_ControlledApplication.RegisterDockablePane(LightningModelManagePanel.GetPaneId(),
                     LightningModelManagePanel.GetPaneName(), m_DockableManagePanel);
 
@@ -373,8 +367,7 @@ namespace ZenveRix
             View activeView = e.CurrentActiveView;
 
             var dp = m_PropertiesDockablePane;
-            var uictrlApp = m_ControlledApplication;
-            var pane = uictrlApp.GetDockablePane(
+            var pane = m_ControlledApplication.GetDockablePane(
                 PropertiesDockablePane.GetPaneId());
 
             dp.UpdateListView(AnalyticalGroupManager.GetAnalyticalGroups(doc, activeView.Id));
@@ -385,8 +378,8 @@ namespace ZenveRix
                 var dict = new Dictionary<String, String>();
 
                 Int32 modelType = AnalyticalViewEntityManager.GetModelTypeProperty(activeView);
-                if (modelType == 2) dict.Add("Type", "Объемно планировочная модель (ОПМ)");
-                else if (modelType == 1) dict.Add("Type", "Градостроительная модель (ГМ)");
+                if (modelType == (int)AnalyticalModelType.SpacePlaning) dict.Add("Type", "Объемно планировочная модель (ОПМ)");
+                else if (modelType == (int)AnalyticalModelType.UrbanPlaning) dict.Add("Type", "Градостроительная модель (ГМ)");
                 else dict.Add("Type", "Не аналитическая");
 
                 var nObjects = 0;

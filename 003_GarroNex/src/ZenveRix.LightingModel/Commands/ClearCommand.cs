@@ -38,9 +38,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(ClearCommand).Name;
-				string namespace0 = typeof(ClearCommand).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(ClearCommand).Namespace, typeof(ClearCommand).Name);
 			}
 		}
 
@@ -73,8 +71,7 @@ namespace ZenveRix.LightingModel.Commands
 				AnalyticalObjectsDataBase.Remove(_CommandData.Application.ActiveUIDocument.Document, id);
 			}
 			trans.Commit();
-			ValueType result = outdatedElementsIdsToRemove.Count;
-			MessageBoxUtils.ShowMessageBox($"Очистка завершена. Удалено объектов: {result}");
+			MessageBoxUtils.ShowMessageBox($"Очистка завершена. Удалено объектов: {outdatedElementsIdsToRemove.Count}");
 
 			return Result.Succeeded;
 		}
@@ -90,9 +87,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(ClearCommandAvail).Name;
-				string namespace0 = typeof(ClearCommandAvail).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(ClearCommandAvail).Namespace, typeof(ClearCommandAvail).Name);
 			}
 		}
 

@@ -60,9 +60,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(CreateCommand).Name;
-				string namespace0 = typeof(CreateCommand).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(CreateCommand).Namespace, typeof(CreateCommand).Name);
 			}
 		}
 
@@ -130,9 +128,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(CreateCommandAvail).Name;
-				string namespace0 = typeof(CreateCommandAvail).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(CreateCommandAvail).Namespace, typeof(CreateCommandAvail).Name);
 			}
 		}
 
@@ -144,11 +140,9 @@ namespace ZenveRix.LightingModel.Commands
 				{
 					if (uiApp.ActiveUIDocument.Document.ActiveView != null)
 					{
-						Type t = typeof(View3D);
-						if ((uiApp.ActiveUIDocument.Document.ActiveView).GetType() == t)
+						if (uiApp.ActiveUIDocument.Document.ActiveView.GetType() == typeof(View3D))
 						{
-							ElementId parentId = ElementId.InvalidElementId;
-							if (AnalyticalViewEntityManager.GetParentViewId((uiApp.ActiveUIDocument.Document.ActiveView)) == parentId)
+							if (AnalyticalViewEntityManager.GetParentViewId(uiApp.ActiveUIDocument.Document.ActiveView) == ElementId.InvalidElementId)
 							{
 								return true;
 							}

@@ -2,7 +2,6 @@
 
 using System;
 
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -36,9 +35,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(DiagramCommand).Name;
-				string namespace0 = typeof(DiagramCommand).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(DiagramCommand).Namespace, typeof(DiagramCommand).Name);
 			}
 		}
 
@@ -48,10 +45,6 @@ namespace ZenveRix.LightingModel.Commands
 
 		public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
 		{
-			UIApplication uiApp = commandData.Application;
-			Application app = uiApp.Application;
-			Document doc = uiApp.ActiveUIDocument.Document;
-
 			return Result.Succeeded;
 		}
 
@@ -67,9 +60,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(DiagramCommandAvail).Name;
-				string namespace0 = typeof(DiagramCommandAvail).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(DiagramCommandAvail).Namespace, typeof(DiagramCommandAvail).Name);
 			}
 		}
 
@@ -81,11 +72,9 @@ namespace ZenveRix.LightingModel.Commands
 				{
 					if (uiApp.ActiveUIDocument.Document.ActiveView != null)
 					{
-						Type t = typeof(View3D);
-						if ((uiApp.ActiveUIDocument.Document.ActiveView).GetType() == t)
+						if (uiApp.ActiveUIDocument.Document.ActiveView.GetType() == typeof(View3D))
 						{
-							ElementId parentId = ElementId.InvalidElementId;
-							if (AnalyticalViewEntityManager.GetParentViewId((uiApp.ActiveUIDocument.Document.ActiveView)) != parentId)
+							if (AnalyticalViewEntityManager.GetParentViewId(uiApp.ActiveUIDocument.Document.ActiveView) != ElementId.InvalidElementId)
 							{
 								return true;
 							}

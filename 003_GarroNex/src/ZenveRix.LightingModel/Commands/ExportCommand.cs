@@ -37,9 +37,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(ExportCommand).Name;
-				string namespace0 = typeof(ExportCommand).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(ExportCommand).Namespace, typeof(ExportCommand).Name);
 			}
 		}
 
@@ -98,9 +96,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(ExportCommandAvail).Name;
-				string namespace0 = typeof(ExportCommandAvail).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(ExportCommandAvail).Namespace, typeof(ExportCommandAvail).Name);
 			}
 		}
 
@@ -112,11 +108,9 @@ namespace ZenveRix.LightingModel.Commands
 				{
 					if (uiApp.ActiveUIDocument.Document.ActiveView != null)
 					{
-						Type t = typeof(View3D);
-						if ((uiApp.ActiveUIDocument.Document.ActiveView).GetType() == t)
+						if (uiApp.ActiveUIDocument.Document.ActiveView.GetType() == typeof(View3D))
 						{
-							ElementId parentId = ElementId.InvalidElementId;
-							if (AnalyticalViewEntityManager.GetParentViewId((uiApp.ActiveUIDocument.Document.ActiveView)) != parentId)
+							if (AnalyticalViewEntityManager.GetParentViewId(uiApp.ActiveUIDocument.Document.ActiveView) != ElementId.InvalidElementId)
 							{
 								return true;
 							}

@@ -36,9 +36,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(MappingCommand).Name;
-				string namespace0 = typeof(MappingCommand).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(MappingCommand).Namespace, typeof(MappingCommand).Name);
 			}
 		}
 
@@ -50,10 +48,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			var form = new MappingDialog(commandData.Application.ActiveUIDocument.Document);
 
-			int res = 0;
-			if (form.ShowDialog() != DialogResult.OK) res = ~res;
-			
-			return (Result)(res);
+			return form.ShowDialog() == DialogResult.OK ? Result.Succeeded : Result.Failed;
 		}
 
 		#endregion
@@ -68,9 +63,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(MappingCommandAvail).Name;
-				string namespace0 = typeof(MappingCommandAvail).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(MappingCommandAvail).Namespace, typeof(MappingCommandAvail).Name);
 			}
 		}
 
@@ -82,8 +75,7 @@ namespace ZenveRix.LightingModel.Commands
 				{
 					if (uiApp.ActiveUIDocument.Document.ActiveView != null)
 					{
-						Type t = typeof(View3D);
-						if ((uiApp.ActiveUIDocument.Document.ActiveView).GetType() == t)
+						if (uiApp.ActiveUIDocument.Document.ActiveView.GetType() == typeof(View3D))
 						{
 							return true;
 						}

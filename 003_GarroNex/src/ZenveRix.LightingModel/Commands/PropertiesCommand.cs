@@ -40,9 +40,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(PropertiesCommand).Name;
-				string namespace0 = typeof(PropertiesCommand).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(PropertiesCommand).Namespace, typeof(PropertiesCommand).Name);
 			}
 		}
 
@@ -83,9 +81,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(PropertiesCommandAvail).Name;
-				string namespace0 = typeof(PropertiesCommandAvail).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(PropertiesCommandAvail).Namespace, typeof(PropertiesCommandAvail).Name);
 			}
 		}
 
@@ -97,11 +93,9 @@ namespace ZenveRix.LightingModel.Commands
 				{
 					if (uiApp.ActiveUIDocument.Document.ActiveView != null)
 					{
-						Type t = typeof(View3D);
-						if ((uiApp.ActiveUIDocument.Document.ActiveView).GetType() == t)
+						if (uiApp.ActiveUIDocument.Document.ActiveView.GetType() == typeof(View3D))
 						{
-							ElementId parentId = ElementId.InvalidElementId;
-							if (AnalyticalViewEntityManager.GetParentViewId((uiApp.ActiveUIDocument.Document.ActiveView)) != parentId)
+							if (AnalyticalViewEntityManager.GetParentViewId(uiApp.ActiveUIDocument.Document.ActiveView) != ElementId.InvalidElementId)
 							{
 								return true;
 							}

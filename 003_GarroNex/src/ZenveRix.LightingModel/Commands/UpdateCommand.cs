@@ -37,9 +37,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(UpdateCommand).Name;
-				string namespace0 = typeof(UpdateCommand).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(UpdateCommand).Namespace, typeof(UpdateCommand).Name);
 			}
 		}
 
@@ -51,8 +49,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			View view = commandData.Application.ActiveUIDocument.Document.ActiveView;
 
-			ElementId parentViewId = ElementId.InvalidElementId;
-			if (AnalyticalViewEntityManager.GetParentViewId(view) == parentViewId)
+			if (AnalyticalViewEntityManager.GetParentViewId(view) == ElementId.InvalidElementId)
 				return Result.Failed;
 
 			double step = AnalyticalViewEntityManager.GetStepProperty(view);
@@ -100,9 +97,7 @@ namespace ZenveRix.LightingModel.Commands
 		{
 			get
 			{
-				string className = typeof(UpdateCommandAvail).Name;
-				string namespace0 = typeof(UpdateCommandAvail).Namespace;
-				return String.Format("{0}.{1}", namespace0, className);
+				return String.Format("{0}.{1}", typeof(UpdateCommandAvail).Namespace, typeof(UpdateCommandAvail).Name);
 			}
 		}
 
@@ -114,11 +109,9 @@ namespace ZenveRix.LightingModel.Commands
 				{
 					if (uiApp.ActiveUIDocument.Document.ActiveView != null)
 					{
-						Type t = typeof(View3D);
-						if ((uiApp.ActiveUIDocument.Document.ActiveView).GetType() == t)
+						if (uiApp.ActiveUIDocument.Document.ActiveView.GetType() == typeof(View3D))
 						{
-							ElementId parentId = ElementId.InvalidElementId;
-							if (AnalyticalViewEntityManager.GetParentViewId((uiApp.ActiveUIDocument.Document.ActiveView)) != parentId)
+							if (AnalyticalViewEntityManager.GetParentViewId(uiApp.ActiveUIDocument.Document.ActiveView) != ElementId.InvalidElementId)
 							{
 								return true;
 							}
