@@ -114,8 +114,7 @@ namespace ZenveRix.LightingModel
 					return;
 				}
 
-				ElementId invalidId = ElementId.InvalidElementId;
-				if (AnalyticalViewEntityManager.GetParentViewId(document.ActiveView) == invalidId)
+				if (AnalyticalViewEntityManager.GetParentViewId(document.ActiveView) == ElementId.InvalidElementId)
 				{
 					MessageBoxUtils.ShowMessageBox("Активный вид не является светотехнической моделью.");
 					return;
@@ -127,25 +126,19 @@ namespace ZenveRix.LightingModel
 			}
 			catch (System.NullReferenceException exception)
 			{
-				string message = exception.Message;
-				System.Windows.Forms.MessageBox.Show(message);
+				System.Windows.Forms.MessageBox.Show(exception.Message);
 			}
 			catch (Autodesk.Revit.Exceptions.ArgumentException exception)
 			{
-				string message = exception.Message;
-				System.Windows.Forms.MessageBox.Show(message);
+				System.Windows.Forms.MessageBox.Show(exception.Message);
 			}
 		}
 
 		//! Экспорт в IFC
 		public void ExportIFC(Document document)
 		{
-			Type rt = typeof(View3D);
-			if (document.ActiveView.GetType() != rt)
-			{
-				GC.KeepAlive(this);
+			if (document.ActiveView.GetType() != typeof(View3D))
 				return;
-			}
 
 			Options geomOptions = new Options();
 
@@ -175,13 +168,12 @@ namespace ZenveRix.LightingModel
 							foreach (Face face in (geom as Solid).Faces)
 							{
 								Mesh triangulation = face.Triangulate();
-								for (UInt64 i = 0; i < (UInt64)triangulation.NumTriangles; ++i)
+								for (int i = 0; i < triangulation.NumTriangles; ++i)
 								{
 									points = new List<XYZ>();
-									Int32 index = System.Convert.ToInt32(i);
-									points.Add(triangulation.get_Triangle(index).get_Vertex(0));
-									points.Add(triangulation.get_Triangle(index).get_Vertex(1));
-									points.Add(triangulation.get_Triangle(index).get_Vertex(2));
+									points.Add(triangulation.get_Triangle(i).get_Vertex(0));
+									points.Add(triangulation.get_Triangle(i).get_Vertex(1));
+									points.Add(triangulation.get_Triangle(i).get_Vertex(2));
 									builder.AddFace(new TessellatedFace(points, face.MaterialElementId));
 								}
 							}
@@ -212,8 +204,6 @@ namespace ZenveRix.LightingModel
 			IfcUtils.Export(document, analyticalView, outDir);
 
 			tgExport.RollBack();
-
-			GC.KeepAlive(this);
 		}
 
 		public void Calculation(UIApplication uiApplication, bool full)
@@ -242,8 +232,7 @@ namespace ZenveRix.LightingModel
 
 			m_RayTrace2IsDone = true;
 
-			int temp = m_Progress;
-			m_Progress = m_ShellCalculator.GetProgressStep() + temp;
+			m_Progress += m_ShellCalculator.GetProgressStep();
 		}
 
 		private void DiffuseReflection(Document document)
@@ -595,24 +584,21 @@ namespace ZenveRix.LightingModel
 				Dictionary<ElementId, HashSet<Reference>> shellObjects = new Dictionary<ElementId, HashSet<Reference>>();
 				foreach (var item in m_ShellCalculator.GetExternalShell())
 				{
-					var temp = document.GetElement(item.Key);
-					Type type = typeof(FamilyInstance);
-					if (temp.GetType() == type && temp.Category != null)
+					var element = document.GetElement(item.Key);
+					if (element.GetType() == typeof(FamilyInstance) && element.Category != null)
 					{
-						if (temp.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Doors)
+						if (element.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Doors)
 						{
-							doors.Add((FamilyInstance)temp);
+							doors.Add((FamilyInstance)element);
 							continue;
 						}
-						if (temp.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Windows)
+						if (element.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Windows)
 						{
-							windows.Add((FamilyInstance)temp);
+							windows.Add((FamilyInstance)element);
 							continue;
 						}
 					}
-					HashSet<Reference> references = item.Value;
-					ElementId id = item.Key;
-					shellObjects.Add(id, references);
+					shellObjects.Add(item.Key, item.Value);
 				}
 
 				lightingModelTopology.SetExternalShellObjects(shellObjects);
@@ -623,8 +609,7 @@ namespace ZenveRix.LightingModel
 			}
 
 			View analyticalView = null;
-			ElementId viewId = ElementId.InvalidElementId;
-			if (LAMSettings.ViewToUpdate == viewId)
+			if (LAMSettings.ViewToUpdate == ElementId.InvalidElementId)
 			{
 				string analyticalModelPrefix = Localizer.LOC("lm_analytical_model_prefix");
 				analyticalView = lightingModelTopology.Create(document.ActiveView, analyticalModelPrefix);
@@ -663,15 +648,6 @@ namespace ZenveRix.LightingModel
 			{
 				MessageBoxUtils.ShowMessageBox("Не удалось обновить аналитический вид.");
 				return;
-			}
-
-			var directShapeCollection = AnalyticalObjectsDataBase.GetAnalyticalObjects(document);
-			if (directShapeCollection != null)
-			{
-				foreach (var item in directShapeCollection)
-				{
-					int objectType = AnalyticalObjectEntityManager.GetObjectType(item.Value);
-				}
 			}
 
 			AnalyticalViewManager.ActivateView(uiApplication, analyticalView);
@@ -728,8 +704,7 @@ namespace ZenveRix.LightingModel
 			}
 
 			View analyticalView = null;
-			ElementId viewId = ElementId.InvalidElementId;
-			if (LAMSettings.ViewToUpdate == viewId)
+			if (LAMSettings.ViewToUpdate == ElementId.InvalidElementId)
 			{
 				string analyticalModelPrefix = Localizer.LOC("lm_analytical_model_prefix");
 				analyticalView = lightingModelTopology.Create(document.ActiveView, analyticalModelPrefix);
@@ -770,14 +745,6 @@ namespace ZenveRix.LightingModel
 				return;
 			}
 
-			var directShapeCollection = AnalyticalObjectsDataBase.GetAnalyticalObjects(document);
-			if (directShapeCollection != null)
-			{
-				foreach (var item in directShapeCollection)
-				{
-					int objectType = AnalyticalObjectEntityManager.GetObjectType(item.Value);
-				}
-			}
 			AnalyticalViewManager.ActivateView(uiApplication, analyticalView);
 		}
 		private void Build(UIApplication uiApplication)
@@ -804,11 +771,10 @@ namespace ZenveRix.LightingModel
 			#region получение формообразующих масс и добавление в dictionary<elementId, HashSet<Reference>>
 			if (LAMSettings.Forms)
 			{
-				FilteredElementCollector fc_elementsSoletion = new FilteredElementCollector(document).WhereElementIsNotElementType().OfClass(typeof(FamilyInstance)).OfCategory(BuiltInCategory.OST_Mass);	//< только таки семейства элементов
-				ICollection<ElementId> coll_elementsSelected = fc_elementsSoletion.ToElementIds();
-				foreach (ElementId temp in coll_elementsSelected)
+				FilteredElementCollector massCollector = new FilteredElementCollector(document).WhereElementIsNotElementType().OfClass(typeof(FamilyInstance)).OfCategory(BuiltInCategory.OST_Mass);	//< только таки семейства элементов
+				foreach (ElementId massId in massCollector.ToElementIds())
 				{
-					shellObjects.Add(temp, null);
+					shellObjects.Add(massId, null);
 				}
 			}
 			#endregion
@@ -820,26 +786,23 @@ namespace ZenveRix.LightingModel
 				{
 					foreach (var item in m_ShellCalculator.GetExternalShell())
 					{
-						var temp = document.GetElement(item.Key);
-						Type type = typeof(FamilyInstance);
-						if (temp.GetType() == type && temp.Category != null)
+						var element = document.GetElement(item.Key);
+						if (element.GetType() == typeof(FamilyInstance) && element.Category != null)
 						{
-							if (temp.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Doors)
+							if (element.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Doors)
 							{
-								doorsId.Add(temp.Id);
-								doors.Add((FamilyInstance)temp);
+								doorsId.Add(element.Id);
+								doors.Add((FamilyInstance)element);
 								continue;
 							}
-							if (temp.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Windows)
+							if (element.Category.Id.IntegerValue == (int)BuiltInCategory.OST_Windows)
 							{
-								windowsId.Add(temp.Id);
-								windows.Add((FamilyInstance)temp);
+								windowsId.Add(element.Id);
+								windows.Add((FamilyInstance)element);
 								continue;
 							}
 						}
-						HashSet<Reference> references = item.Value;
-						ElementId id = item.Key;
-						shellObjects.Add(id, references);
+						shellObjects.Add(item.Key, item.Value);
 					}
 					m_ShellCalculator = null;
 				}
@@ -902,8 +865,7 @@ namespace ZenveRix.LightingModel
 				lightingModelTopology.SetExternalShellObjects(shellObjects);
 
 			View analyticalView = null;
-			ElementId viewId = ElementId.InvalidElementId;
-			if (LAMSettings.ViewToUpdate == viewId)
+			if (LAMSettings.ViewToUpdate == ElementId.InvalidElementId)
 			{
 				string analyticalModelPrefix = Localizer.LOC("lm_analytical_model_prefix");
 				analyticalView = lightingModelTopology.Create(document.ActiveView, analyticalModelPrefix);
@@ -942,15 +904,6 @@ namespace ZenveRix.LightingModel
 			{
 				MessageBoxUtils.ShowMessageBox("Не удалось обновить аналитический вид.");
 				return;
-			}
-
-			var directShapeCollection = AnalyticalObjectsDataBase.GetAnalyticalObjects(document);
-			if (directShapeCollection != null)
-			{
-				foreach (var item in directShapeCollection)
-				{
-					int objectType = AnalyticalObjectEntityManager.GetObjectType(item.Value);
-				}
 			}
 
 			AnalyticalViewManager.ActivateView(uiApplication, analyticalView);
@@ -1023,7 +976,7 @@ namespace ZenveRix.LightingModel
 					continue;
 
 				int objectType = AnalyticalObjectEntityManager.GetObjectType(directShape);
-				if (objectType != 1 &&
+				if (objectType != LightingModelTopologyCreator.ObjectType_Space &&
 					objectType != 2)
 					continue;
 
@@ -1076,7 +1029,7 @@ namespace ZenveRix.LightingModel
 					continue;
 
 				if ((m_RequestId != RequestId.ApplySpaceColoring) ||
-					(AnalyticalObjectEntityManager.GetObjectType(directShape) == 1) ||
+					(AnalyticalObjectEntityManager.GetObjectType(directShape) == LightingModelTopologyCreator.ObjectType_Space) ||
 					(AnalyticalObjectEntityManager.GetObjectType(directShape) == 2))
 				{
 					lightingModelTopology.ApplyMaterial(directShape);
@@ -1103,7 +1056,7 @@ namespace ZenveRix.LightingModel
 				if (document.ActiveView.Id != targetViewId)
 					continue;
 
-				if (AnalyticalObjectEntityManager.GetObjectType(directShape) != 9)
+				if (AnalyticalObjectEntityManager.GetObjectType(directShape) != LightingModelTopologyCreator.ObjectType_ReflectionSurface)
 					continue;
 
 				Parameter diffuseReflectionParameter = directShape.LookupParameter(Constants.Parameter_DiffuseReflection);
@@ -1142,8 +1095,7 @@ namespace ZenveRix.LightingModel
 			if (view == null)
 				return;
 
-			Type viewType = typeof(View3D);
-			if (view.GetType() != viewType)
+			if (view.GetType() != typeof(View3D))
 				return;
 
 			List<DataStorage> groups = AnalyticalGroupManager.GetAnalyticalGroups(document, view.Id);
@@ -1249,16 +1201,15 @@ namespace ZenveRix.LightingModel
 			if (view == null)
 				return;
 
-			Type viewType = typeof(View3D);
-			if (view.GetType() != viewType)
+			if (view.GetType() != typeof(View3D))
 				return;
 
 			Dictionary<string, string> properties = new Dictionary<string, string>();
 
 			int modelType = AnalyticalViewEntityManager.GetModelTypeProperty(view);
-			if (modelType == 2)
+			if (modelType == (int)AnalyticalModelType.SpacePlaning)
 				properties.Add("Type", "Объемно планировочная модель (ОПМ)");
-			else if (modelType == 1)
+			else if (modelType == (int)AnalyticalModelType.UrbanPlaning)
 				properties.Add("Type", "Градостроительная модель (ГМ)");
 			else
 				properties.Add("Type", "Не аналитическая");
@@ -1301,8 +1252,7 @@ namespace ZenveRix.LightingModel
 			if (view == null)
 				return;
 
-			Type viewType = typeof(View3D);
-			if (view.GetType() != viewType)
+			if (view.GetType() != typeof(View3D))
 				return;
 
 			List<DataStorage> groups = AnalyticalGroupManager.GetAnalyticalGroups(document, view.Id);
