@@ -109,11 +109,8 @@ namespace ZenveRix.LightingModel {
                 }
 
                 ViewHandler _ViewHandler = null;
-                ElementId parentSchemaViewId = null;
-                ElementId parentLightingS = ElementId.InvalidElementId;
 
-                parentSchemaViewId = AnalyticalViewEntityManager.GetParentViewId(document.ActiveView);
-                if (parentSchemaViewId == parentLightingS)
+                if (AnalyticalViewEntityManager.GetParentViewId(document.ActiveView) == ElementId.InvalidElementId)
                 {
                     MessageBoxUtils.ShowMessageBox("Активный вид не является светотехнической моделью.");
                     return;
@@ -677,8 +674,7 @@ namespace ZenveRix.LightingModel {
             ExternalShellCalculator.RaysCount = m_Parent.GetRaysCount();
             ExternalShellCalculator.DrawRays = false;
 
-            ExternalShellCalculator _Calc = new ExternalShellCalculator(_Document);
-            m_ShellCalculator = _Calc;
+            m_ShellCalculator = new ExternalShellCalculator(_Document);
 
             m_ShellCalculator.ExcludeCategory(BuiltInCategory.OST_Windows);
             m_ShellCalculator.ExcludeCategory(BuiltInCategory.OST_Doors);
@@ -694,7 +690,6 @@ namespace ZenveRix.LightingModel {
         }
         private void ApplyDictionary(UIApplication uiApplication)
         {
-            bool _True = true;
             Document document = uiApplication.ActiveUIDocument.Document;
 
             Dictionary<ElementId, DirectShape> _Objects = AnalyticalObjectsDataBase.GetAnalyticalObjects(document);
@@ -711,7 +706,7 @@ namespace ZenveRix.LightingModel {
             foreach (Element element in collector.OfClass(typeof(FillPatternElement)).ToElements())
             {
                 FillPatternElement fillPatternElement = (FillPatternElement)element;
-                if (fillPatternElement.GetFillPattern().IsSolidFill == _True)
+                if (fillPatternElement.GetFillPattern().IsSolidFill)
                 {
                     _SolidFillId = element.Id;
                     break;
@@ -820,8 +815,7 @@ namespace ZenveRix.LightingModel {
 
             ExternalShellCalculator.Step = m_Parent.GetStep();
             ExternalShellCalculator.RaysCount = m_Parent.GetRaysCount();
-            ExternalShellCalculator _Calc = new ExternalShellCalculator(_Document);
-            m_ShellCalculator = _Calc;
+            m_ShellCalculator = new ExternalShellCalculator(_Document);
 
             if (m_ShellCalculator.Prepare(_Document.ActiveView))
             {
@@ -866,9 +860,7 @@ namespace ZenveRix.LightingModel {
 
                 stopwatch.Stop();
 
-                ManagePanelCalculateInfo info = m_Parent.CalculationInfo;
-                long _Time = info.ActualTimeMS;
-                info.ActualTimeMS = (int)(stopwatch.ElapsedMilliseconds + _Time);
+                m_Parent.CalculationInfo.ActualTimeMS += (int)stopwatch.ElapsedMilliseconds;
             }
             m_Parent.SetProgressValueFromOutside(100);
 
@@ -887,14 +879,10 @@ namespace ZenveRix.LightingModel {
         {
             m_RayTrace2IsDone = false;
 
-            byte _ByteValue = System.Convert.ToByte(!m_ShellCalculator.Next());
-
-            m_RayTraceIsDone = (_ByteValue != 0);
+            m_RayTraceIsDone = !m_ShellCalculator.Next();
             m_RayTrace2IsDone = true;
 
-            int _Addition = m_Progress;
-
-            m_Progress = m_ShellCalculator.GetProgressStep() + _Addition;
+            m_Progress += m_ShellCalculator.GetProgressStep();
 
             if (m_RayTraceIsDone)
             {
