@@ -370,7 +370,7 @@ namespace ZenveRix
             var pane = m_ControlledApplication.GetDockablePane(
                 PropertiesDockablePane.GetPaneId());
 
-            dp.UpdateListView(AnalyticalGroupManager.GetAnalyticalGroups(doc, activeView.Id));
+            dp.UpdateTreeView(AnalyticalGroupManager.GetAnalyticalGroups(doc, activeView.Id));
 
             if (activeView == null) return;
             if (activeView.GetType() != typeof(View3D)) return;

@@ -1112,7 +1112,7 @@ namespace ZenveRix.LightingModel
 			List<ElementId> unhideList = new List<ElementId>();
 			List<ElementId> hideList = new List<ElementId>();
 
-			List<GroupTreeViewItem> items = Plugin_LightingModel.GetPropertiesDockablePane().GetListViewItems();
+			List<GroupTreeViewItem> items = Plugin_LightingModel.GetPropertiesDockablePane().GetTreeViewItems();
 			foreach (GroupTreeViewItem groupItem in items)
 			{
 				if (groupItem.Children.Count > 0)

@@ -320,36 +320,36 @@ namespace ZenveRix.LightingModel
 
 			#region Diffuse
 
-			var dcolorbands = Dictionary.LoadDiffuseScale();
-			var dcolorbarscolors = new Dictionary<double, System.Windows.Media.Color>();
-			foreach (var i in dcolorbands)
+			var diffuseBands = Dictionary.LoadDiffuseScale();
+			var diffuseColors = new Dictionary<double, System.Windows.Media.Color>();
+			foreach (var i in diffuseBands)
            {
-				byte r = i.Value.Item1.Blue;
+				byte r = i.Value.Item1.Red;
 				byte g = i.Value.Item1.Green;
-				byte b = i.Value.Item1.Red;
+				byte b = i.Value.Item1.Blue;
 				byte a = (byte)i.Value.Item2;
-				System.Windows.Media.Color col = System.Windows.Media.Color.FromArgb(a, b, g, r);
-				dcolorbarscolors.Add(i.Key, col);
+				System.Windows.Media.Color col = System.Windows.Media.Color.FromArgb(a, r, g, b);
+				diffuseColors.Add(i.Key, col);
 			}
-			m_DiffuseColorScaleGrid = CreateColorBar("Диффузное", dcolorbarscolors, false);
+			m_DiffuseColorScaleGrid = CreateColorBar("Диффузное", diffuseColors, false);
 			m_DiffuseColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 			AddGridChild(colorscalegrid, m_DiffuseColorScaleGrid, 0, 0);
 			#endregion
 
 			#region Direct
 
-			var ddcolorbands = Dictionary.LoadDirectScale();
-			var ddcolorbarscolors = new Dictionary<double, System.Windows.Media.Color>();
-			foreach (var i in ddcolorbands)
+			var directBands = Dictionary.LoadDirectScale();
+			var directColors = new Dictionary<double, System.Windows.Media.Color>();
+			foreach (var i in directBands)
 			{
-				byte r = i.Value.Item1.Blue;
+				byte r = i.Value.Item1.Red;
 				byte g = i.Value.Item1.Green;
-				byte b = i.Value.Item1.Red;
+				byte b = i.Value.Item1.Blue;
 				byte a = (byte)i.Value.Item2;
-				System.Windows.Media.Color col = System.Windows.Media.Color.FromArgb(a, b, g, r);
-				ddcolorbarscolors.Add(i.Key, col);
+				System.Windows.Media.Color col = System.Windows.Media.Color.FromArgb(a, r, g, b);
+				directColors.Add(i.Key, col);
 			}
-			m_DirectColorScaleGrid = CreateColorBar("Направленное", ddcolorbarscolors, false);
+			m_DirectColorScaleGrid = CreateColorBar("Направленное", directColors, false);
 			m_DirectColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 			AddGridChild(colorscalegrid, m_DirectColorScaleGrid, 1, 0);
 			#endregion
@@ -357,36 +357,36 @@ namespace ZenveRix.LightingModel
 
 			#region Mapping
 
-			var mapcolorbands = Dictionary.LoadMapScale();
+			var mapBands = Dictionary.LoadMapScale();
 			var valid = Dictionary.ColorValid;
 			var invalid = Dictionary.ColorInvalid;
 			
-			var mapcolorbarscolors = new Dictionary<double, System.Windows.Media.Color>();
+			var mapColors = new Dictionary<double, System.Windows.Media.Color>();
 
-			byte r1= invalid.Blue;
+			byte r1= invalid.Red;
 			byte g1= invalid.Green;
-			byte b1= invalid.Red;
-			System.Windows.Media.Color col1 = System.Windows.Media.Color.FromArgb((byte)100, b1, g1, r1);
-			mapcolorbarscolors.Add(0, col1);
+			byte b1= invalid.Blue;
+			System.Windows.Media.Color col1 = System.Windows.Media.Color.FromArgb(100, r1, g1, b1);
+			mapColors.Add(0, col1);
 
-			byte r2 = valid.Blue;
+			byte r2 = valid.Red;
 			byte g2 = valid.Green;
-			byte b2 = valid.Red;
-			System.Windows.Media.Color col2 = System.Windows.Media.Color.FromArgb((byte)100, b2, g2, r2);
-			mapcolorbarscolors.Add(1, col2);
+			byte b2 = valid.Blue;
+			System.Windows.Media.Color col2 = System.Windows.Media.Color.FromArgb(100, r2, g2, b2);
+			mapColors.Add(1, col2);
 
-			m_MappingColorScaleGrid = CreateColorBar("Маппинг", mapcolorbarscolors, true);
+			m_MappingColorScaleGrid = CreateColorBar("Маппинг", mapColors, true);
 			m_MappingColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 			AddGridChild(colorscalegrid, m_MappingColorScaleGrid, 2, 0);
 			#endregion
 
 			#region Total
-			var tcolorbarscolors = new Dictionary<double, System.Windows.Media.Color>();
-			System.Windows.Media.Color colbase = System.Windows.Media.Color.FromArgb((byte)100, (byte)255, (byte)0, (byte)0);
-			tcolorbarscolors.Add(0, colbase);
-			System.Windows.Media.Color icolbase = System.Windows.Media.Color.FromArgb((byte)100, (byte)0, (byte)255, (byte)0);
-			tcolorbarscolors.Add(1, icolbase);
-			m_TotalColorScaleGrid = CreateColorBar("Суммарное", tcolorbarscolors, true);
+			var totalColors = new Dictionary<double, System.Windows.Media.Color>();
+			System.Windows.Media.Color invalidColor = System.Windows.Media.Color.FromArgb(100, 255, 0, 0);
+			totalColors.Add(0, invalidColor);
+			System.Windows.Media.Color validColor = System.Windows.Media.Color.FromArgb(100, 0, 255, 0);
+			totalColors.Add(1, validColor);
+			m_TotalColorScaleGrid = CreateColorBar("Суммарное", totalColors, true);
 			m_TotalColorScaleGrid.Visibility = System.Windows.Visibility.Collapsed;
 			AddGridChild(colorscalegrid, m_TotalColorScaleGrid, 3, 0);
 			#endregion
@@ -453,27 +453,27 @@ namespace ZenveRix.LightingModel
 			m_RoomMappingPanel.Children.Add(m_RoomMappingButtonsGrid);
 
 			   
-					var mapcolorbands = Dictionary.LoadMapScale();
+					var mapBands = Dictionary.LoadMapScale();
 					var valid = Dictionary.ColorValid;
 					var invalid = Dictionary.ColorInvalid;
 			
-					var mapcolorbarscolors = new Dictionary<double, System.Windows.Media.Color>();
+					var mapColors = new Dictionary<double, System.Windows.Media.Color>();
 
-					byte r1= invalid.Blue;
+					byte r1= invalid.Red;
 					byte g1= invalid.Green;
-					byte b1= invalid.Red;
-					System.Windows.Media.Color col1 = System.Windows.Media.Color.FromArgb((byte)100, b1, g1, r1);
-					mapcolorbarscolors.Add(0, col1);
+					byte b1= invalid.Blue;
+					System.Windows.Media.Color col1 = System.Windows.Media.Color.FromArgb(100, r1, g1, b1);
+					mapColors.Add(0, col1);
 
-					byte r2 = valid.Blue;
+					byte r2 = valid.Red;
 					byte g2 = valid.Green;
-					byte b2 = valid.Red;
-					System.Windows.Media.Color col2 = System.Windows.Media.Color.FromArgb((byte)100, b2, g2, r2);
-					mapcolorbarscolors.Add(1, col2);
+					byte b2 = valid.Blue;
+					System.Windows.Media.Color col2 = System.Windows.Media.Color.FromArgb(100, r2, g2, b2);
+					mapColors.Add(1, col2);
 
-					var m_mapColorscaleGrid = CreateColorBar("Маппинг", mapcolorbarscolors, true);
-					m_mapColorscaleGrid.HorizontalAlignment = HorizontalAlignment.Center;
-					m_RoomMappingPanel.Children.Add(m_mapColorscaleGrid);
+					var mapColorScaleGrid = CreateColorBar("Маппинг", mapColors, true);
+					mapColorScaleGrid.HorizontalAlignment = HorizontalAlignment.Center;
+					m_RoomMappingPanel.Children.Add(mapColorScaleGrid);
 
 
 
@@ -662,10 +662,10 @@ namespace ZenveRix.LightingModel
 			colorscalegrid.RowDefinitions.Add(new RowDefinition());
 			colorscalegrid.RowDefinitions.Add(new RowDefinition());
 
-			var ddl = new Label();
-			ddl.Content = name;
-			ddl.HorizontalAlignment = HorizontalAlignment.Center;
-			AddGridChild(colorscalegrid, ddl, 0, 0);
+			var nameLabel = new Label();
+			nameLabel.Content = name;
+			nameLabel.HorizontalAlignment = HorizontalAlignment.Center;
+			AddGridChild(colorscalegrid, nameLabel, 0, 0);
 
 			var valuePanel = new Grid()
 			{
@@ -686,7 +686,7 @@ namespace ZenveRix.LightingModel
 
 			if (!solid)
 			{
-				var ddr = new Canvas
+				var colorBar = new Canvas
 				{
 					Width = 35,
 					Height = valuePanel.Height
@@ -703,42 +703,40 @@ namespace ZenveRix.LightingModel
 				{
 					var colorStep = new GradientStop();
 
-					var ddtp = new System.Windows.Media.Color();
-					ddtp = color.Value;
-					colorStep.Color = ddtp;
+					colorStep.Color = color.Value;
 
 					colorStep.Offset = j / (colors.Count * 1.0);
 					backgroundGradient.GradientStops.Add(colorStep);
 					j++;
 				}
 
-				ddr.Background = backgroundGradient;
+				colorBar.Background = backgroundGradient;
 
-				AddGridChild(valuePanel, ddr, 0, 0);
+				AddGridChild(valuePanel, colorBar, 0, 0);
 			}
 			else
 			{
-				var ddr = new Grid();
+				var colorBar = new Grid();
 
-				var row = new ColumnDefinition();
-				ddr.ColumnDefinitions.Add(row);
+				var column = new ColumnDefinition();
+				colorBar.ColumnDefinitions.Add(column);
 				int j = 0;
 				foreach (var color in colors)
 				{
-					var roww = new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) };
-					ddr.RowDefinitions.Add(roww);
-					var ddrr = new Canvas
+					var row = new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) };
+					colorBar.RowDefinitions.Add(row);
+					var colorCell = new Canvas
 					{
 						Width = 35,
 						Height = 150 / colors.Count
 					};
 
-					ddrr.Background = new SolidColorBrush(color.Value);
-					AddGridChild(ddr, ddrr, j, 0);
+					colorCell.Background = new SolidColorBrush(color.Value);
+					AddGridChild(colorBar, colorCell, j, 0);
 					j++;
 				}
 
-				AddGridChild(valuePanel, ddr, 0, 0);
+				AddGridChild(valuePanel, colorBar, 0, 0);
 			}
 
 			var maxVal = new Grid()
@@ -751,8 +749,8 @@ namespace ZenveRix.LightingModel
 			int cnt = 0;
 			foreach (var item in colors)
 			{
-				var roww = new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) };
-				maxVal.RowDefinitions.Add(roww);
+				var row = new RowDefinition() { Height = new GridLength(1, GridUnitType.Star) };
+				maxVal.RowDefinitions.Add(row);
 
 				var maxLabel = new TextBlock();
 				maxLabel.Text = item.Key.ToString();
@@ -910,35 +908,35 @@ namespace ZenveRix.LightingModel
 			m_ModelPropertiesTBX.Text = text;
 		}
 
-		public void UpdateListView(List<DataStorage> groups)
+		public void UpdateTreeView(List<DataStorage> groups)
 		{
 			ObservableCollection<GroupTreeViewItem> _items = new ObservableCollection<GroupTreeViewItem>();
 
 			Dictionary<ElementId, GroupTreeViewItem> parents = new Dictionary<ElementId, GroupTreeViewItem>();
 
-			for (ulong i = 0; i < (ulong)groups.Count; i++)
+			for (int i = 0; i < groups.Count; i++)
 			{
-                if (AnalyticalGroupEntityManager.GetGroupId(groups[(int)i]) == ElementId.InvalidElementId)
+                if (AnalyticalGroupEntityManager.GetGroupId(groups[i]) == ElementId.InvalidElementId)
                 {
 					var item = new GroupTreeViewItem();
 
 					item.IsChecked = true;
-					item.Name = AnalyticalGroupEntityManager.GetName(groups[(int)i]);
+					item.Name = AnalyticalGroupEntityManager.GetName(groups[i]);
 
-					parents.Add(groups[(int)i].Id, item);
+					parents.Add(groups[i].Id, item);
 				}				
 			}
 
-			for (ulong i = 0; i < (ulong)groups.Count; i++)
+			for (int i = 0; i < groups.Count; i++)
 			{
-				ElementId parent = AnalyticalGroupEntityManager.GetGroupId(groups[(int)i]);
+				ElementId parent = AnalyticalGroupEntityManager.GetGroupId(groups[i]);
 
 				if (parent != ElementId.InvalidElementId && parents.ContainsKey(parent))
 				{
 					var item = new GroupTreeViewItem();
 
 					item.IsChecked = true;
-					item.Name = AnalyticalGroupEntityManager.GetName(groups[(int)i]);
+					item.Name = AnalyticalGroupEntityManager.GetName(groups[i]);
 
 					parents[parent].Children.Add(item);
 				}					
@@ -952,12 +950,12 @@ namespace ZenveRix.LightingModel
 			m_GroupTreeView.ItemsSource = _items;
 		}
 
-		public void UpdateTreeView(List<DataStorage> groups)
+		public void UpdateListView(List<DataStorage> groups)
 		{
 			m_GroupListView.Items.Clear();
-			for (ulong i = 0; i < (ulong)groups.Count; i++)
+			for (int i = 0; i < groups.Count; i++)
 			{
-				string name = AnalyticalGroupEntityManager.GetName(groups[(int)i]);
+				string name = AnalyticalGroupEntityManager.GetName(groups[i]);
 				CreateListViewItem(name, true);
 			}
 		}
@@ -980,7 +978,7 @@ namespace ZenveRix.LightingModel
 		#endregion
 
 		#region Methods - getters
-		public List<GroupTreeViewItem> GetListViewItems()
+		public List<GroupTreeViewItem> GetTreeViewItems()
 		{
 			var items = new List<GroupTreeViewItem>();
 			foreach (GroupTreeViewItem item in m_GroupTreeView.Items)
