@@ -21,15 +21,10 @@ namespace ZenveRix.DockablePaneHelpers
 		private Label m_HeaderName;
 		private Image m_HeaderImage;
 
-		public RevitStyleExpander(string _Title, BitmapImage _ArrowUpBitmapImage, BitmapImage m_ArrowDownBitmapImage)
+		public RevitStyleExpander(string _Title, BitmapImage _ArrowUpBitmapImage, BitmapImage _ArrowDownBitmapImage)
 		{
 			this.m_ArrowUpBitmapImage = _ArrowUpBitmapImage;
-			this.m_ArrowDownBitmapImage = m_ArrowDownBitmapImage;
-
-			m_Header = null;
-			m_HeaderToggleButton = null;
-			m_HeaderName = null;
-			m_HeaderImage = null;
+			this.m_ArrowDownBitmapImage = _ArrowDownBitmapImage;
 
 			m_Header = new Grid();
 

@@ -134,12 +134,12 @@ namespace ZenveRix
         /// </summary>
         private Tuple<XYZ, XYZ> GetRealBoundingBox()
         {
-            double minX = 2.147483647e+09;
-            double minY = 2.147483647e+09;
-            double minZ = 2.147483647e+09;
-            double maxX = -2.147483648e+09;
-            double maxY = -2.147483648e+09;
-            double maxZ = -2.147483648e+09;
+            double minX = int.MaxValue;
+            double minY = int.MaxValue;
+            double minZ = int.MaxValue;
+            double maxX = int.MinValue;
+            double maxY = int.MinValue;
+            double maxZ = int.MinValue;
             bool found = false;
 
             var elements = new FilteredElementCollector(m_Document, m_View.Id)
@@ -465,9 +465,9 @@ namespace ZenveRix
             }
 
             m_RayBundles = new List<List<Tuple<XYZ, XYZ>>>();
-            ulong bundlesCount = (ulong)(long)(m_Rays.Count / m_RayBundleSize);
-            for (ulong i = 0; i < bundlesCount; i++)
-                m_RayBundles.Add(m_Rays.GetRange((int)(m_RayBundleSize * (long)i), m_RayBundleSize));
+            int bundlesCount = m_Rays.Count / m_RayBundleSize;
+            for (int i = 0; i < bundlesCount; i++)
+                m_RayBundles.Add(m_Rays.GetRange(m_RayBundleSize * i, m_RayBundleSize));
 
             m_BundleEnumerator = m_RayBundles.GetEnumerator();
         }

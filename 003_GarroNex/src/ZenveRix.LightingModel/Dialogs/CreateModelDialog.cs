@@ -245,13 +245,13 @@ namespace ZenveRix.LightingModel.Dialogs
 
                 textBoxSpacePlaningStep.Text = LAMSettings.Step.ToString(CultureInfo.CreateSpecificCulture("en-US"));
                 textBoxUrbanPlaningStep.Text = LAMSettings.Step.ToString(CultureInfo.CreateSpecificCulture("en-US"));
-                checkBoxUrbanPlaningForms.Checked = LAMSettings.Forms == true ? true : false;
-                checkBoxUrbanPlaningShell.Checked = LAMSettings.Shell == true ? true : false;
-                checkBoxSpacePlaningForms.Checked = LAMSettings.Forms == true ? true : false;
-                checkBoxSpacePlaningShell.Checked = LAMSettings.Shell == true ? true : false;
-                checkBoxSpacePlaningTopology.Checked = LAMSettings.Topology == true ? true : false;
-                checkBoxSpacePlaningSpaces.Checked = LAMSettings.Spaces == true ? true : false;
-                checkBoxSpacePlaningStairs.Checked = LAMSettings.Stairs == true ? true : false;
+                checkBoxUrbanPlaningForms.Checked = LAMSettings.Forms;
+                checkBoxUrbanPlaningShell.Checked = LAMSettings.Shell;
+                checkBoxSpacePlaningForms.Checked = LAMSettings.Forms;
+                checkBoxSpacePlaningShell.Checked = LAMSettings.Shell;
+                checkBoxSpacePlaningTopology.Checked = LAMSettings.Topology;
+                checkBoxSpacePlaningSpaces.Checked = LAMSettings.Spaces;
+                checkBoxSpacePlaningStairs.Checked = LAMSettings.Stairs;
 
                 if (LAMSettings.Precision <= 1)
                 {

@@ -33,7 +33,7 @@ namespace ZenveRix.LightingModel.Mapping
 
         public static string GetDictionary(Document document, string dictName)
         {
-            IDictionary<string, string> dictionaryies = null;
+            IDictionary<string, string> dictionaries = null;
             if (s_MappingContainerEntitySchema == null)
             {
                 MappingManager.Initialize();
@@ -44,10 +44,10 @@ namespace ZenveRix.LightingModel.Mapping
             {
                 if (entity.IsValid())
                 {
-                    dictionaryies = entity.Get<IDictionary<string, string>>("Dictionaries");
-                    if (dictionaryies.ContainsKey(dictName))
+                    dictionaries = entity.Get<IDictionary<string, string>>("Dictionaries");
+                    if (dictionaries.ContainsKey(dictName))
                     {
-                        return dictionaryies[dictName];
+                        return dictionaries[dictName];
                     }
                 }
             }
@@ -61,19 +61,18 @@ namespace ZenveRix.LightingModel.Mapping
 
         public static IDictionary<string, string> GetDictionaries(Document document)
         {
-            IDictionary<string, string> dictionaryies = null;
+            IDictionary<string, string> dictionaries = null;
             if (s_MappingContainerEntitySchema == null)
             {
                 MappingManager.Initialize();
             }
 
             Entity entity = document.ProjectInformation.GetEntity(s_MappingContainerEntitySchema);
-            dictionaryies = null;
             try
             {
                 if (entity.IsValid())
                 {
-                    dictionaryies = entity.Get<IDictionary<string, string>>("Dictionaries");
+                    dictionaries = entity.Get<IDictionary<string, string>>("Dictionaries");
                 }
             }
             catch (System.Exception)
@@ -81,7 +80,7 @@ namespace ZenveRix.LightingModel.Mapping
                 return null;
             }
 
-            return dictionaryies;
+            return dictionaries;
         }
 
         public static bool SetDictionaries(Document document, IDictionary<string, string> dictionaries)
@@ -117,9 +116,8 @@ namespace ZenveRix.LightingModel.Mapping
 
         public static bool AddDictionary(Document document, string dictName, string dictContent)
         {
-            IDictionary<string, string> dictionaryies;
+            IDictionary<string, string> dictionaries;
             Entity entity = null;
-            dictionaryies = null;
             if (s_MappingContainerEntitySchema == null)
             {
                 MappingManager.Initialize();
@@ -129,25 +127,24 @@ namespace ZenveRix.LightingModel.Mapping
 
             try
             {
-                dictionaryies = null;
                 if (!entity.IsValid())
                 {
                     entity = new Entity(s_MappingContainerEntitySchema);
-                    dictionaryies = new Dictionary<string, string>();
-                    dictionaryies.Add(dictName, dictContent);
+                    dictionaries = new Dictionary<string, string>();
+                    dictionaries.Add(dictName, dictContent);
                 }
                 else
                 {
-                    dictionaryies = entity.Get<IDictionary<string, string>>("Dictionaries");
-                    if (dictionaryies.ContainsKey(dictName))
+                    dictionaries = entity.Get<IDictionary<string, string>>("Dictionaries");
+                    if (dictionaries.ContainsKey(dictName))
                     {
-                        dictionaryies[dictName] = dictContent;
+                        dictionaries[dictName] = dictContent;
                     }
                     else
-                        dictionaryies.Add(dictName, dictContent);
+                        dictionaries.Add(dictName, dictContent);
                 }
 
-                entity.Set<IDictionary<string, string>>("Dictionaries", dictionaryies);
+                entity.Set<IDictionary<string, string>>("Dictionaries", dictionaries);
 
                 projectInfo.SetEntity(entity);
 

@@ -47,9 +47,8 @@ namespace ZenveRix.LightingModel
             Topology = true;
             Spaces = true;
             Stairs = true;
-            string path = "";
-            Mapping = path;
-            ExportPath = path;
+            Mapping = string.Empty;
+            ExportPath = string.Empty;
             ExportIfc = true;
             ExportBimML = true;
             ViewToUpdate = ElementId.InvalidElementId;
