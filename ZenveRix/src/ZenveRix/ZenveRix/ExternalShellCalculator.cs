@@ -385,6 +385,7 @@ namespace ZenveRix
             }
 
             m_Rays = new List<Tuple<XYZ, XYZ>>();
+            m_SceneRaysCount = 0;
             m_RayBundles = new List<List<Tuple<XYZ, XYZ>>>();
             m_BundleEnumerator = m_RayBundles.GetEnumerator();
 
@@ -408,6 +409,8 @@ namespace ZenveRix
             }
             catch (Exception)
             {
+                UnhideShadingObjects(shadingObjects);
+                throw;
             }
 
             if (boxSolid != null)
@@ -467,7 +470,7 @@ namespace ZenveRix
             m_RayBundles = new List<List<Tuple<XYZ, XYZ>>>();
             int bundlesCount = m_Rays.Count / m_RayBundleSize;
             for (int i = 0; i < bundlesCount; i++)
-                m_RayBundles.Add(m_Rays.GetRange(m_RayBundleSize * i, m_RayBundleSize));
+                m_RayBundles.Add(m_Rays.GetRange(m_RayBundleSize * i, i == bundlesCount - 1 ? m_Rays.Count - m_RayBundleSize * i : m_RayBundleSize));
 
             m_BundleEnumerator = m_RayBundles.GetEnumerator();
         }
