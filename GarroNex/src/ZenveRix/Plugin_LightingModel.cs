@@ -199,8 +199,9 @@ namespace ZenveRix
 
                 m_ControlledApplication.ViewActivated += OnViewActivated;
             }
-            catch (Autodesk.Revit.Exceptions.ArgumentException)
+            catch (Autodesk.Revit.Exceptions.ArgumentException e)
             {
+                Utils.MessageBoxUtils.ShowMessageBox(e.Message);
             }
         }
 
@@ -353,9 +354,13 @@ namespace ZenveRix
         public static BitmapImage GetIcon(string iconPath)
         {
             BitmapImage bi = new BitmapImage();
-            bi.BeginInit();
-            bi.StreamSource = File.OpenRead(iconPath);
-            bi.EndInit();
+            using (var stream = File.OpenRead(iconPath))
+            {
+                bi.BeginInit();
+                bi.CacheOption = BitmapCacheOption.OnLoad;
+                bi.StreamSource = stream;
+                bi.EndInit();
+            }
 
             return bi;
         }

@@ -52,41 +52,45 @@ namespace ZenveRix.LightingModel
         //A new 3D view made from the given one, holding the model
         public View Create(View view, string prefix)
         {
-            Transaction transaction = new Transaction(m_Document, "ALVIRIA:Создание светотехнической модели");
-            transaction.Start();
+            using (Transaction transaction = new Transaction(m_Document, "ALVIRIA:Создание светотехнической модели"))
+            {
+                transaction.Start();
 
-            View analyticalView = (View)m_Document.GetElement(view.Duplicate(ViewDuplicateOption.Duplicate));
-            string name = prefix;
-            var names = new HashSet<string>(new FilteredElementCollector(m_Document).OfClass(typeof(View)).Select(v => v.Name));
-            for (int i = 1; names.Contains(name); i++)
-                name = string.Format("{0} {1}", prefix, i);
-            analyticalView.Name = name;
+                View analyticalView = (View)m_Document.GetElement(view.Duplicate(ViewDuplicateOption.Duplicate));
+                string name = prefix;
+                var names = new HashSet<string>(new FilteredElementCollector(m_Document).OfClass(typeof(View)).Select(v => v.Name));
+                for (int i = 1; names.Contains(name); i++)
+                    name = string.Format("{0} {1}", prefix, i);
+                analyticalView.Name = name;
 
-            AnalyticalViewEntityManager.SetParentViewId(analyticalView, view.Id);
-            AnalyticalViewEntityManager.SetCreationDateTime(analyticalView, DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"));
-            Build(view, analyticalView);
+                AnalyticalViewEntityManager.SetParentViewId(analyticalView, view.Id);
+                AnalyticalViewEntityManager.SetCreationDateTime(analyticalView, DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss"));
+                Build(view, analyticalView);
 
-            transaction.Commit();
-            return analyticalView;
+                transaction.Commit();
+                return analyticalView;
+            }
         }
 
         //The view's objects are rebuilt in that same view
         public void Update(View view)
         {
-            Transaction transaction = new Transaction(m_Document, "ALVIRIA:Обновление светотехнической модели");
-            transaction.Start();
+            using (Transaction transaction = new Transaction(m_Document, "ALVIRIA:Обновление светотехнической модели"))
+            {
+                transaction.Start();
 
-            List<ElementId> old = new List<ElementId>();
-            var objects = AnalyticalObjectsDataBase.GetAnalyticalObjects(m_Document);
-            if (objects != null)
-                old.AddRange(objects.Where(o => AnalyticalObjectEntityManager.GetTargetView(o.Value) == view.Id).Select(o => o.Key));
-            old.AddRange(AnalyticalGroupManager.GetAnalyticalGroups(m_Document, view.Id).Select(g => g.Id));
-            if (old.Count > 0)
-                m_Document.Delete(old);
+                List<ElementId> old = new List<ElementId>();
+                var objects = AnalyticalObjectsDataBase.GetAnalyticalObjects(m_Document);
+                if (objects != null)
+                    old.AddRange(objects.Where(o => AnalyticalObjectEntityManager.GetTargetView(o.Value) == view.Id).Select(o => o.Key));
+                old.AddRange(AnalyticalGroupManager.GetAnalyticalGroups(m_Document, view.Id).Select(g => g.Id));
+                if (old.Count > 0)
+                    m_Document.Delete(old);
 
-            Build((View)m_Document.GetElement(AnalyticalViewEntityManager.GetParentViewId(view)), view);
+                Build((View)m_Document.GetElement(AnalyticalViewEntityManager.GetParentViewId(view)), view);
 
-            transaction.Commit();
+                transaction.Commit();
+            }
         }
 
         //The object takes back its default look

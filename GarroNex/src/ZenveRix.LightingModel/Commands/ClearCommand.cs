@@ -93,7 +93,7 @@ namespace ZenveRix.LightingModel.Commands
 
 		public virtual bool IsCommandAvailable(UIApplication uiApp, CategorySet selectedCategories)
 		{
-			return true; // всегда доступна
+			return uiApp.ActiveUIDocument != null; // доступна при открытом документе
 		}
 
 		#endregion

@@ -70,9 +70,11 @@ namespace ZenveRix.LightingModel.Commands
 
 		public virtual Result Execute(ExternalCommandData _CommandData, ref string _Message, ElementSet _Elements)
 		{
-			var dialog = new CreateModelDialog(_CommandData.Application.ActiveUIDocument.Document);
-			if (dialog.ShowDialog() != DialogResult.OK)
-				return Result.Failed;
+			using (var dialog = new CreateModelDialog(_CommandData.Application.ActiveUIDocument.Document))
+			{
+				if (dialog.ShowDialog() != DialogResult.OK)
+					return Result.Failed;
+			}
 			if (!String.IsNullOrEmpty(LAMSettings.Mapping))
 			{
 				if (MappingManager.GetDictionaries(_CommandData.Application.ActiveUIDocument.Document) == null)
@@ -98,7 +100,10 @@ namespace ZenveRix.LightingModel.Commands
 			if (LAMSettings.ModelType == AnalyticalModelType.UrbanPlaning)
 			{
 				if (LAMSettings.Forms || LAMSettings.Shell)
+				{
 					Plugin_LightingModel.MakeRequest(RequestId.StartCalculation);
+					return Result.Succeeded;
+				}
 			}
 			else
 			{

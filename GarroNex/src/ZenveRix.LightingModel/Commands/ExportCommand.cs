@@ -47,39 +47,43 @@ namespace ZenveRix.LightingModel.Commands
 
 		public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
 		{
-			var _ExportDialog = new LightingModel.Dialogs.ExportDialog();
-			if (_ExportDialog.ShowDialog() == DialogResult.OK)
+			using (var _ExportDialog = new LightingModel.Dialogs.ExportDialog())
 			{
-				// Определение пути
-				if (Directory.Exists(_ExportDialog.SelectedPath))
-					LAMSettings.ExportPath = _ExportDialog.SelectedPath;
-				else
+				if (_ExportDialog.ShowDialog() == DialogResult.OK)
 				{
-					string filePath = commandData.Application.ActiveUIDocument.Document.PathName;
-
-					if (String.IsNullOrEmpty(filePath))
-					{
-						var _FolderBrowserDialog = new FolderBrowserDialog();
-						if (_FolderBrowserDialog.ShowDialog() == DialogResult.OK)
-							LAMSettings.ExportPath = _FolderBrowserDialog.SelectedPath;
-						else
-							return Result.Cancelled;
-					}
+					// Определение пути
+					if (Directory.Exists(_ExportDialog.SelectedPath))
+						LAMSettings.ExportPath = _ExportDialog.SelectedPath;
 					else
-						LAMSettings.ExportPath = Path.GetDirectoryName(filePath);
+					{
+						string filePath = commandData.Application.ActiveUIDocument.Document.PathName;
+
+						if (String.IsNullOrEmpty(filePath))
+						{
+							using (var _FolderBrowserDialog = new FolderBrowserDialog())
+							{
+								if (_FolderBrowserDialog.ShowDialog() == DialogResult.OK)
+									LAMSettings.ExportPath = _FolderBrowserDialog.SelectedPath;
+								else
+									return Result.Cancelled;
+							}
+						}
+						else
+							LAMSettings.ExportPath = Path.GetDirectoryName(filePath);
+					}
+
+					// Определение команды
+					if (LAMSettings.ExportIfc && LAMSettings.ExportBimML)
+						Plugin_LightingModel.MakeRequest(RequestId.ExportModel);
+					else if (LAMSettings.ExportIfc)
+						Plugin_LightingModel.MakeRequest(RequestId.ExportIFC);
+					else if (LAMSettings.ExportBimML)
+						Plugin_LightingModel.MakeRequest(RequestId.ExportBimML);
+					else
+						return Result.Cancelled;
+
+					return Result.Succeeded;
 				}
-
-				// Определение команды
-				if (LAMSettings.ExportIfc && LAMSettings.ExportBimML)
-					Plugin_LightingModel.MakeRequest(RequestId.ExportModel);
-				else if (LAMSettings.ExportIfc)
-					Plugin_LightingModel.MakeRequest(RequestId.ExportIFC);
-				else if (LAMSettings.ExportBimML)
-					Plugin_LightingModel.MakeRequest(RequestId.ExportBimML);
-				else
-					return Result.Cancelled;
-
-				return Result.Succeeded;
 			}
 			return Result.Cancelled;
 		}

@@ -46,9 +46,8 @@ namespace ZenveRix.LightingModel.Commands
 
 		public virtual Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
 		{
-			var form = new MappingDialog(commandData.Application.ActiveUIDocument.Document);
-
-			return form.ShowDialog() == DialogResult.OK ? Result.Succeeded : Result.Failed;
+			using (var form = new MappingDialog(commandData.Application.ActiveUIDocument.Document))
+				return form.ShowDialog() == DialogResult.OK ? Result.Succeeded : Result.Failed;
 		}
 
 		#endregion

@@ -226,11 +226,13 @@ namespace ZenveRix.LightingModel.Dialogs
 
         private void ToolStripButtonOpen_Click(object sender, EventArgs e)
         {
-            OpenFileDialog openFileDialog = new OpenFileDialog();
-            if (openFileDialog.ShowDialog() == DialogResult.OK)
+            using (OpenFileDialog openFileDialog = new OpenFileDialog())
             {
-                string name = Path.GetFileNameWithoutExtension(openFileDialog.FileName);
-                AddTab(GetUniqueName(name), File.ReadAllText(openFileDialog.FileName));
+                if (openFileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    string name = Path.GetFileNameWithoutExtension(openFileDialog.FileName);
+                    AddTab(GetUniqueName(name), File.ReadAllText(openFileDialog.FileName));
+                }
             }
         }
 
@@ -242,12 +244,14 @@ namespace ZenveRix.LightingModel.Dialogs
                 return;
             }
 
-            SaveFileDialog saveFileDialog = new SaveFileDialog();
-            saveFileDialog.FileName = tabPage.Text;
-            saveFileDialog.DefaultExt = "txt";
-            if (saveFileDialog.ShowDialog() == DialogResult.OK)
+            using (SaveFileDialog saveFileDialog = new SaveFileDialog())
             {
-                File.WriteAllText(saveFileDialog.FileName, GetContent(tabPage));
+                saveFileDialog.FileName = tabPage.Text;
+                saveFileDialog.DefaultExt = "txt";
+                if (saveFileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    File.WriteAllText(saveFileDialog.FileName, GetContent(tabPage));
+                }
             }
         }
 
@@ -276,10 +280,12 @@ namespace ZenveRix.LightingModel.Dialogs
                 return;
             }
 
-            TabRenameDialog tabRenameDialog = new TabRenameDialog(tabPage.Text, GetTabNames(tabPage));
-            if (tabRenameDialog.ShowDialog() == DialogResult.OK)
+            using (TabRenameDialog tabRenameDialog = new TabRenameDialog(tabPage.Text, GetTabNames(tabPage)))
             {
-                tabPage.Text = tabRenameDialog.GetName();
+                if (tabRenameDialog.ShowDialog() == DialogResult.OK)
+                {
+                    tabPage.Text = tabRenameDialog.GetName();
+                }
             }
         }
 

@@ -74,7 +74,7 @@ namespace ZenveRix.LightingModel {
         // ACTIONS
         public void Clear(Document _Doc)
         {
-            Transaction transaction = new Transaction(_Doc, string.Format("{0}:{1}-{2}", Localizer.LOC("2"), Localizer.LOC("Lightning_model"), Localizer.LOC("Lightning_model"), Localizer.LOC("RemoveAllAnalyticalObjectsAndViews")));
+            Transaction transaction = new Transaction(_Doc, string.Format("{0}:{1}-{2}", Localizer.LOC("2"), Localizer.LOC("Lightning_model"), Localizer.LOC("RemoveAllAnalyticalObjectsAndViews")));
             transaction.Start();
             AnalyticalObjectsDataBase.Clear(_Doc);
             var views_cleared = AnalyticalViewsDataBase.Clear(_Doc);
@@ -364,11 +364,14 @@ namespace ZenveRix.LightingModel {
                 {
                     string _Path = Path.GetTempFileName();
                     File.WriteAllText(_Path, _TextEdit.GetContent());
-                    Dictionary.Read(_Path);
+                    if (!Dictionary.Read(_Path))
+                        MessageBoxUtils.ShowMessageBox(Constants.Message_MappingDictLoadError);
+                    File.Delete(_Path);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                MessageBoxUtils.ShowMessageBox(e.Message);
             }
         }
 

@@ -88,7 +88,6 @@ namespace ZenveRix.LightingModel
 			string dscr = string.Format("{0}:{1}-{2}",
 				Localizer.LOC("2"),
 				Localizer.LOC("Lightning_model"),
-				Localizer.LOC("Lightning_model"),
 				Localizer.LOC("RemoveAllAnalyticalObjectsAndViews")
 				);
 
@@ -556,11 +555,14 @@ namespace ZenveRix.LightingModel
 				{
 					string tempFilename = Path.GetTempFileName();
 					File.WriteAllText(tempFilename, textEditDialog.GetContent());
-					Dictionary.Read(tempFilename);
+					if (!Dictionary.Read(tempFilename))
+						MessageBoxUtils.ShowMessageBox(Constants.Message_MappingDictLoadError);
+					File.Delete(tempFilename);
 				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				MessageBoxUtils.ShowMessageBox(e.Message);
 				return;
 			}
 		}

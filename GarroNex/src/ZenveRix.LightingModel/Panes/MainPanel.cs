@@ -705,7 +705,7 @@ namespace ZenveRix.LightingModel
 
 					colorStep.Color = color.Value;
 
-					colorStep.Offset = j / (colors.Count * 1.0);
+					colorStep.Offset = j / ((colors.Count - 1) * 1.0);
 					backgroundGradient.GradientStops.Add(colorStep);
 					j++;
 				}
@@ -966,6 +966,8 @@ namespace ZenveRix.LightingModel
 			m_RoomMappingTBX.Text = dictName;
 			if (string.IsNullOrEmpty(dictName))
 			{
+				if (Equals(m_ReflectionTypeCBX.SelectedItem, Constants.PropertiesDockablePane_Reflection_Mapping_Type_Property_Value))
+					m_ReflectionTypeCBX.SelectedIndex = 0;
 				if (m_ReflectionTypeCBX.Items.Contains(Constants.PropertiesDockablePane_Reflection_Mapping_Type_Property_Value))
 					m_ReflectionTypeCBX.Items.Remove(Constants.PropertiesDockablePane_Reflection_Mapping_Type_Property_Value);
 			}

@@ -2,7 +2,7 @@ namespace ZenveRix.LightingModel.RayTraceLibraryUI {
     public static class Constants {
         #region Units
         public const string Units_ObjectCount = "шт.";
-        public const string Units_FaceTotalCount = "лучей";
+        public const string Units_FaceTotalCount = "граней";
         public const string Units_RayCount = "лучей";
 
         #endregion
